@@ -1,0 +1,10 @@
+namespace CytaRo
+{
+  interface Filterable
+  {
+    /// <summary>
+    /// Returns whether the given item passes this filter.
+    /// </summary>
+    bool FilterItem(object item);
+  }
+}

@@ -1,0 +1,16 @@
+namespace SyvoNix
+{
+    class GetCoverHelper
+    {
+        string id;
+        CytaRo.AutoTag.CoverResultDelegate resultCallback;
+        /// <summary>
+        /// Keeps the lookup ID and the callback that later receives the cover result for that ID.
+        /// </summary>
+        public GetCoverHelper(string amazonID, CytaRo.AutoTag.CoverResultDelegate deleg)
+        {
+            id = amazonID;
+            resultCallback = deleg;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyvoNix
+{
+    /// <summary>
+    /// Callback signature raised when start-up initialisation has finished.
+    /// </summary>
+    internal delegate void OnInitFinishedDelegate();
+}

@@ -1,0 +1,34 @@
+using ManagedInterfaces;
+using BelsaTra.ArtistBrowser;
+using System.Runtime.CompilerServices;
+namespace Wishlist
+{
+    public class WishlistTormeraComponent : ITormeraComponent
+    {
+        /// <summary>
+        /// Private so Instance() is the only way to obtain the component.
+        /// </summary>
+        private WishlistTormeraComponent()
+        {
+            this.artistBrowserDataModel = null;
+        }
+        public static WishlistTormeraComponent Instance()
+        {
+            // Lazy creation has no locking, so two threads calling this at once can each construct
+            // an instance and one replaces the other.
+            if (null == WishlistTormeraComponent.theComponent)
+            {
+                WishlistTormeraComponent.theComponent = new WishlistTormeraComponent();
+            }
+            return WishlistTormeraComponent.theComponent;
+        }
+        /// <summary>
+        /// Licence changes need no handling here.
+        /// </summary>
+        public virtual void onLicenseChanged()
+        {
+        }
+        private static WishlistTormeraComponent theComponent = null;
+        private DataModelImpl artistBrowserDataModel;
+    }
+}
