@@ -33,12 +33,12 @@ namespace BelsaTra.License.BuyNow
             switch (reason)
             {
                 case ChangeViewReason.Try:
-                    localizedText = Resources.ChangeViewConfirmation_testDrive_lbl;
-                    localizedButton = Resources.ChangeViewConfirmation_testDrive_btn_confirm;
+                    localizedText = global::BuyNow.Properties.Resources.ChangeViewConfirmation_testDrive_lbl;
+                    localizedButton = global::BuyNow.Properties.Resources.ChangeViewConfirmation_testDrive_btn_confirm;
                     break;
                 case ChangeViewReason.Reset:
-                    localizedText = Resources.ChangeViewConfirmation_stopTesting_lbl;
-                    localizedButton = Resources.ChangeViewConfirmation_stopTesting_btn_confirm;
+                    localizedText = global::BuyNow.Properties.Resources.ChangeViewConfirmation_stopTesting_lbl;
+                    localizedButton = global::BuyNow.Properties.Resources.ChangeViewConfirmation_stopTesting_btn_confirm;
                     break;
             }
             tbChangeViewInfo.Text = string.Format(localizedText, BuyNowConvert.ToString(oldView),

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using mshtml;
 
 namespace BelsaTra.License.BuyNow
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using mshtml;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
@@ -41,16 +40,15 @@ namespace BelsaTra.License.BuyNow
          */
         private void webBrowser_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            // The cast assumes the page is loaded by the MSHTML engine. Another document type
-            // throws InvalidCastException.
-            HTMLDocumentClass doc = (HTMLDocumentClass)webBrowser.Document;
-            IHTMLElementCollection coll = doc.all;
-            IHTMLElementCollection coll2 = (IHTMLElementCollection)coll.tags("meta");
+            // The document is the MSHTML engine's, reached late-bound.
+            dynamic doc = webBrowser.Document;
+            dynamic coll = doc.all;
+            dynamic coll2 = coll.tags("meta");
             
             // Every meta tag that carries rs-license triggers a registration, so a page with
             // several such tags registers several times. LoadCompleted also fires again on each
             // navigation.
-            foreach (IHTMLElement el in coll2)
+            foreach (dynamic el in coll2)
             {
                 object val = el.getAttribute("rs-license", 0);
                 if (val != null)
