@@ -11,7 +11,7 @@ namespace BelsaTra.License.BuyNow
         {
             try
             {
-                Process.Start(url);
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
             }
             catch (Exception exception)
             {

@@ -177,7 +177,7 @@ namespace BelsaTra.License.BuyNow
         private void ParseXmlProducts(System.Xml.XmlReader reader)
         {
             reader.Read();
-            this.SubProductPopupText = reader.GetAttribute("subProductPopupText");
+            this.SubProductPopupText = reader.GetAttribute("subProductPopupText") ?? this.SubProductPopupText;
             reader.ReadStartElement("products");
             while (reader.NodeType == System.Xml.XmlNodeType.Element)
             {

@@ -1,5 +1,6 @@
 #region Using
 
+using System;
 using System.Globalization;
 using System.Net;
 using System.Reflection;
@@ -133,6 +134,38 @@ namespace BelsaTra.License.BuyNow
 
         public static void ShowBuyNowDialog(BuyNowParams buyNowParams)
         {
+            BuyNowContent content = GetBuyNowContent(buyNowParams);
+
+            // If the server gives a redirect, a web page dialog is shown instead. It supports
+            // license checks and registration, not view changes.
+            if (content.WebPageRedirectUri == null)
+            {
+                var dlg = new BuyNowDlg(content);
+                SetWindowParent(dlg, buyNowParams.HwndParent);
+                dlg.CheckLicense += OnCheckLicense;
+                dlg.RegisterLicense += OnRegisterLicense;
+                dlg.ChangeTormeraView += OnChangeTormeraView;
+                dlg.btnClose.Content =
+                    GetBuyNowCloseButtonText((eTormeraFeatures) buyNowParams.RestrictedFeature);
+
+                dlg.ShowDialog();
+            }
+            else
+            {
+                var dlg = new WebContentDlg(content);
+                SetWindowParent(dlg, buyNowParams.HwndParent);
+                dlg.CheckLicense += OnCheckLicense;
+                dlg.RegisterLicense += OnRegisterLicense;
+                dlg.ShowDialog();
+            }
+        }
+
+        /// <summary>
+        /// Fetches and parses the shop's content; on any failure the content keeps an error code
+        /// and the local restriction text.
+        /// </summary>
+        internal static BuyNowContent GetBuyNowContent(BuyNowParams buyNowParams)
+        {
             var content = new BuyNowContent();
 
             string xmlString;
@@ -151,30 +184,15 @@ namespace BelsaTra.License.BuyNow
             {
                 content.ErrorCode = " (ERROR: download failure)";
             }
+            catch (FormatException)
+            {
+                // An unset or relative base URL (UriFormatException) or a malformed number in the
+                // answer.
+                content.ErrorCode = " (ERROR: invalid format)";
+            }
 
             FinalizeBuyNowContent(content, buyNowParams);
-
-            // If the server gives a redirect, a web page dialog is shown instead. It supports only
-            // license registration, not checks or view changes.
-            if (content.WebPageRedirectUri == null)
-            {
-                var dlg = new BuyNowDlg(content);
-                SetWindowParent(dlg, buyNowParams.HwndParent);
-                dlg.CheckLicense += OnCheckLicense;
-                dlg.RegisterLicense += OnRegisterLicense;
-                dlg.ChangeTormeraView += OnChangeTormeraView;
-                dlg.btnClose.Content =
-                    GetBuyNowCloseButtonText((eTormeraFeatures) buyNowParams.RestrictedFeature);
-
-                dlg.ShowDialog();
-            }
-            else
-            {
-                var dlg = new WebContentDlg(content);
-                SetWindowParent(dlg, buyNowParams.HwndParent);
-                dlg.RegisterLicense += OnRegisterLicense;
-                dlg.ShowDialog();
-            }
+            return content;
         }
 
         /// <summary>

@@ -33,40 +33,41 @@ namespace BelsaTra.License.BuyNow
                 userId);
             request.SetParam("SerialNumber", serial);
 
-            var dlg = new FeatureActivationDlg();
+            // The dialog is built only after the request succeeds (ShowActivationDialog).
+            string text;
             switch (feature)
             {
                 case eTormeraFeatures.CodecUseLicensedH264VideoEncoder:
                     request.SetParam("h264video_encoder", 1);
-                    dlg.FeatureActivationText.Text = string.Format(Resources.CodecActivation,
+                    text = string.Format(Resources.CodecActivation,
                         FeatureTexts.GetFeatureName(feature));
                     break;
 
                 case eTormeraFeatures.CodecUseLicensedMPEG4AudioDecoder:
                     request.SetParam("mpeg4audio_decoder", 1);
-                    dlg.FeatureActivationText.Text = string.Format(Resources.CodecActivation,
+                    text = string.Format(Resources.CodecActivation,
                         FeatureTexts.GetFeatureName(feature));
                     break;
 
                 case eTormeraFeatures.CodecUseLicensedMPEG4AudioEncoder:
                     request.SetParam("mpeg4audio_encoder", 1);
-                    dlg.FeatureActivationText.Text = string.Format(Resources.CodecActivation,
+                    text = string.Format(Resources.CodecActivation,
                         FeatureTexts.GetFeatureName(feature));
                     break;
 
                 case eTormeraFeatures.CodecUseLicensedMPEG4VideoEncoder:
                     request.SetParam("mpeg4video_encoder", 1);
-                    dlg.FeatureActivationText.Text = string.Format(Resources.CodecActivation,
+                    text = string.Format(Resources.CodecActivation,
                         FeatureTexts.GetFeatureName(feature));
                     break;
 
                 case eTormeraFeatures.WebAudioStreamRecorder:
                     request.SetParam("musicdns", 1);
-                    dlg.FeatureActivationText.Text = Resources.MusicDnsActivation;
+                    text = Resources.MusicDnsActivation;
                     break;
                 case eTormeraFeatures.TestLicenseOnDemand:
                     request.SetParam("test", 1);
-                    dlg.FeatureActivationText.Text = "Test Activation";
+                    text = "Test Activation";
                     break;
                 // Returns before any network request, so unsupported features cause no server
                 // traffic.
@@ -82,11 +83,7 @@ namespace BelsaTra.License.BuyNow
                 // The response body is ignored; any completed download counts as success.
                 webClient.DownloadString(request.Uri);
 
-                // Makes the native host window the owner, so the dialog stays in front of it and
-                // is modal to it.
-                var wih = new WindowInteropHelper(dlg);
-                wih.Owner = new IntPtr(hwndParentWindow);
-                dlg.ShowDialog();
+                ShowActivationDialog(text, hwndParentWindow);
 
                 return true;
             }
@@ -95,6 +92,17 @@ namespace BelsaTra.License.BuyNow
             }
 
             return false;
+        }
+
+        private static void ShowActivationDialog(string text, long hwndParentWindow)
+        {
+            var dlg = new FeatureActivationDlg();
+            dlg.FeatureActivationText.Text = text;
+            // Makes the native host window the owner, so the dialog stays in front of it and
+            // is modal to it.
+            var wih = new WindowInteropHelper(dlg);
+            wih.Owner = new IntPtr(hwndParentWindow);
+            dlg.ShowDialog();
         }
     }
 }
