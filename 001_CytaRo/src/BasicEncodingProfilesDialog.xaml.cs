@@ -214,7 +214,7 @@ namespace CytaRo
             }
             catch (Exception ex)
             {
-                Logger.Instance().WriteLog(LogLevels.logERROR, "Error on passing the bitmaps from BasicEncodingProfiles to MetaProfilesMenu: " + ex.Message);
+                Logger.Instance().WriteLog(LogLevels.llError, "Error on passing the bitmaps from BasicEncodingProfiles to MetaProfilesMenu: " + ex.Message);
             }
            
         }
@@ -381,7 +381,7 @@ namespace CytaRo
             }
             catch (Exception e)
             {
-                Logger.Instance().WriteLog(LogLevels.logERROR, "Status dialog for " + sdfFile + " : " + e.Message);
+                Logger.Instance().WriteLog(LogLevels.llError, "Status dialog for " + sdfFile + " : " + e.Message);
             }
         }
     }

@@ -1223,7 +1223,7 @@ namespace CytaRo
                 // 0.667 is about 1920.
                 hRgn = BelsaTra.Utils.GUIUtils.CreateRectRgn(0, 0, Convert.ToInt32(SystemParameters.PrimaryScreenWidth/dpiXRatioMain), Convert.ToInt32(SystemParameters.PrimaryScreenHeight/dpiYRatioMain));
                 BelsaTra.Utils.GUIUtils.setWindowRgn(this, hRgn, 1);
-                BelsaTra.Utils.GUIUtils.DeleteObject(hRgn);
+                BelsaTra.Utils.GUIUtils.deleteObject(hRgn);
             }
             else
             {

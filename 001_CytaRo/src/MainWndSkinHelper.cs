@@ -236,12 +236,12 @@ namespace CytaRo
 					else
 					{
 						m_nPPQUnfoldHeight = 0;
-						Logger.Instance().WriteLog(LogLevels.logERROR, "Error: encoding_profiles_basic_height not defined");
+						Logger.Instance().WriteLog(LogLevels.llError, "Error: encoding_profiles_basic_height not defined");
 					}
 				}
 				else
 				{
-					Logger.Instance().WriteLog(LogLevels.logERROR, "Error: encoding_profiles_adv_height not defined");
+					Logger.Instance().WriteLog(LogLevels.llError, "Error: encoding_profiles_adv_height not defined");
 				}
 	
 				i = mb.GetInt("min_height_tab");
@@ -265,7 +265,7 @@ namespace CytaRo
 			}
 			catch (Exception e)
 			{
-				Logger.Instance().WriteLog(LogLevels.logFATAL_ERROR, "Error in InitGridSizes: " + e.Message);
+				Logger.Instance().WriteLog(LogLevels.llCritical, "Error in InitGridSizes: " + e.Message);
 				return false;
 			}
 		}
@@ -300,7 +300,7 @@ namespace CytaRo
 			}
 			catch (Exception e)
 			{
-				Logger.Instance().WriteLog(LogLevels.logFATAL_ERROR, "Error in CacheBitmaps: " + e.Message);
+				Logger.Instance().WriteLog(LogLevels.llCritical, "Error in CacheBitmaps: " + e.Message);
 				return false;
 			}
 
@@ -348,7 +348,7 @@ namespace CytaRo
 				// An unknown state returns before any brush is set, so the current backgrounds
 				// stay as they are.
 				default:
-					Logger.Instance().WriteLog(LogLevels.logERROR, "Unexpected state in ApplyCorners");
+					Logger.Instance().WriteLog(LogLevels.llError, "Unexpected state in ApplyCorners");
 					return;
 			}
 
@@ -416,7 +416,7 @@ namespace CytaRo
 			}
 			catch (Exception e)
 			{
-				Logger.Instance().WriteLog(LogLevels.logFATAL_ERROR, "Error in SkinMainWnd: " + e.Message);
+				Logger.Instance().WriteLog(LogLevels.llCritical, "Error in SkinMainWnd: " + e.Message);
 				return false;
 			}
 
@@ -437,14 +437,14 @@ namespace CytaRo
 
 			if (mbi == null)
 			{
-				Logger.Instance().WriteLog(LogLevels.logERROR, "Cannot create MeaningBuilder for '" + section + "'");
+				Logger.Instance().WriteLog(LogLevels.llError, "Cannot create MeaningBuilder for '" + section + "'");
 				return false;
 			}
 
 			string s = mbi.GetText(key);
 			if (s == null || s == string.Empty)
 			{
-				Logger.Instance().WriteLog(LogLevels.logERROR, "Cannot create region. Key '" + key + "' is missing or empty.");
+				Logger.Instance().WriteLog(LogLevels.llError, "Cannot create region. Key '" + key + "' is missing or empty.");
 				return false;
 			}
 
@@ -527,7 +527,7 @@ namespace CytaRo
 			}
 			catch (Exception e)
 			{
-				Logger.Instance().WriteLog(LogLevels.logFATAL_ERROR, "Error in InitWindowRegionInfo: " + e.Message);
+				Logger.Instance().WriteLog(LogLevels.llCritical, "Error in InitWindowRegionInfo: " + e.Message);
 
 				// on error delete all regions! 
 				GUIUtils.deleteObject( m_regions.m_rgnTopAll);
@@ -590,7 +590,7 @@ namespace CytaRo
 			// The region is deleted right after it is set, as the code shows the window does not
 			// keep this handle.
 			GUIUtils.setWindowRgn(m_wnd, rgn, 1);
-			GUIUtils.DeleteObject(rgn);
+			GUIUtils.deleteObject(rgn);
 
 		}
 

@@ -19,7 +19,7 @@ namespace CytaRo
         /// </summary>
         private string sdfName;
         private string cmpName;
-        CommonTabViewHelper tabViewHelper;
+        CommonTabStatusHelper tabViewHelper;
 
         public TabSearchSimpleView(string sdf, string cmp)
         {
@@ -30,7 +30,7 @@ namespace CytaRo
                 InitializeComponent();
                 // The helper is created after InitializeComponent so the named elements already
                 // exist when it attaches to this grid.
-                tabViewHelper = new CommonTabViewHelper(this, sdfName, "simpleview_page", cmpName);
+                tabViewHelper = new CommonTabStatusHelper(this, sdfName, "simpleview_page", cmpName);
 
                 // Add event handlers
                 InfoTextBox tb = this.searchProposalControl.FindName("infoText") as InfoTextBox;
@@ -46,7 +46,7 @@ namespace CytaRo
             {
                 // Shared view skin is applied before the individual buttons and labels of this
                 // page.
-                tabViewHelper.LoadViewSkin(skin);
+                tabViewHelper.LoadSkin(skin);
 
                 // Search Tab skin attributes
                 skin.MakeSimpleButton(this.buttonSwitchView, sdfName, cmpName, "btn_switch_view");

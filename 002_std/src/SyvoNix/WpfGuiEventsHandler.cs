@@ -108,12 +108,12 @@ namespace SyvoNix {
 				{
 					return;
 				}
-				Logger.Instance().WriteLog(LogLevels.LOGLEVEL_INFO, "WOKE UP FROM SUSPEND MODE");
+				Logger.Instance().WriteLog(LogLevels.llInfo, "WOKE UP FROM SUSPEND MODE");
 				this.syvoNix.TormeraWnd().StartThreadMonitor();
 			}
 			else
 			{
-				Logger.Instance().WriteLog(LogLevels.LOGLEVEL_INFO, "ENTERING SUSPEND MODE");
+				Logger.Instance().WriteLog(LogLevels.llInfo, "ENTERING SUSPEND MODE");
 				this.syvoNix.TormeraWnd().StopThreadMonitor();
 			}
 		}
