@@ -37,8 +37,6 @@ namespace CytaRo
 
         //Perform initialization
 
-        buttonPlay.IsEnabled = false;
-
         // DataContext is used as ISharedControls everywhere; a DataContext of another type makes
         // these calls throw.
         if (DataContext != null) (DataContext as ISharedControls).Playlist = playList;
@@ -94,7 +92,7 @@ namespace CytaRo
 
         playList.PlayItem();
         // Reread after PlayItem because playing changes whether Play is allowed.
-        buttonPlay.IsEnabled = playList.PlayEnabled;
+        buttonPlay.SetCurrentValue(Button.IsEnabledProperty, playList.PlayEnabled);
     }
 
     private void buttonNext_Click(object sender, RoutedEventArgs e)
@@ -229,11 +227,11 @@ namespace CytaRo
       // -1 means no selection.
       if (selectedItem != -1)
       {
-        buttonPlay.IsEnabled = playList.CanPlayItem(selectedItem);
+        buttonPlay.SetCurrentValue(Button.IsEnabledProperty, playList.CanPlayItem(selectedItem));
       }
       else
       {
-        buttonPlay.IsEnabled = false;
+        buttonPlay.SetCurrentValue(Button.IsEnabledProperty, false);
       }
 
       // Prev and Next are only computed when there is a selection or at least one item; otherwise
@@ -247,14 +245,14 @@ namespace CytaRo
         // even if CanPlayItem allowed it.
         if (playList.GetCurrentSelectedItem() == playList.GetCurrentPlayingItem() && !IsGPPaused())
         {
-          buttonPlay.IsEnabled = false;
+          buttonPlay.SetCurrentValue(Button.IsEnabledProperty, false);
         }
       }
       else
       {
         buttonPrevious.IsEnabled = false;
         buttonNext.IsEnabled = false;
-        buttonPlay.IsEnabled = false;
+        buttonPlay.SetCurrentValue(Button.IsEnabledProperty, false);
       }
     }
 
