@@ -31,5 +31,6 @@ namespace SyvoNix
 		void			onLicenseChanged();
 		void			activateMainWnd();
 		void			InvokeHelp(string section);
+		void			StopAll();
 	}
 }

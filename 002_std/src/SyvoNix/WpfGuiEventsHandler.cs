@@ -20,6 +20,45 @@ namespace SyvoNix {
 
 		private bool isStopAllEnabled;
 
+		private bool isPPQVisible;
+
+		public WpfGuiEventsHandler(IManagedSyvoNix syvoNix)
+		{
+			this.syvoNix = syvoNix;
+			this.diskSpaceNotificationCaption = "Low disk space";
+			this.isPPQVisible = AppSettings.Load().IsPPQVisible;
+		}
+
+		public virtual void OnButtonClicked(EButtonId id, int x, int y)
+		{
+			switch (id)
+			{
+				case EButtonId.EBI_PPQ:
+					this.isPPQVisible = !this.isPPQVisible;
+					this.syvoNix.TormeraWnd().ShowPPQDialog(this.isPPQVisible);
+					break;
+				case EButtonId.EBI_SWITCH_SKIN:
+					this.syvoNix.ReloadSkin();
+					break;
+				case EButtonId.EBI_BUY_NOW:
+					BelsaTra.License.BuyNow.BuyNowInterface.ShowBuyNowDialog(new BelsaTra.License.BuyNow.BuyNowParams { RestrictedFeature = (int)BelsaTra.License.eTormeraFeatures.BuyButton });
+					break;
+				case EButtonId.EBI_STOP_ALL:
+					this.syvoNix.StopAll();
+					this.IsStopAllEnabled = false;
+					break;
+				case EButtonId.EBI_HELP:
+					this.InvokeHelper("main");
+					break;
+				case EButtonId.EBI_OPTIONS:
+					NativeProgramParts.ShowOptions();
+					break;
+				case EButtonId.EBI_ARTEFACT_UPDATE:
+					NativeProgramParts.ShowUpdate();
+					break;
+			}
+		}
+
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool d)
 		{
 			if (d)
@@ -47,12 +86,29 @@ namespace SyvoNix {
 		{
 			[return: MarshalAs(UnmanagedType.U1)]
 			get => this.isStopAllEnabled;
+			set
+			{
+				if (this.isStopAllEnabled != value)
+				{
+					this.isStopAllEnabled = value;
+					this.raise_PropertyChanged(this, new PropertyChangedEventArgs("IsStopAllEnabled"));
+				}
+			}
 		}
 
 		/// <summary>
-		/// The close button is always reported as minimize, so this handler never closes the app.
+		/// Kept in the settings file; unset (ECBA_NOT_SET) makes the main window ask.
 		/// </summary>
-		public virtual ECloseButtonAction CloseButtonAction => ECloseButtonAction.eCloseButtonActionMinimize;
+		public virtual ECloseButtonAction CloseButtonAction
+		{
+			get => (ECloseButtonAction)AppSettings.Load().CloseButtonAction;
+			set
+			{
+				AppSettings settings = AppSettings.Load();
+				settings.CloseButtonAction = (int)value;
+				settings.Save();
+			}
+		}
 
 		public virtual event PropertyChangedEventHandler PropertyChanged
 		{
