@@ -431,7 +431,7 @@ internal unsafe partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe void FreeGCHandle(GCHandleHolder* d)
+    internal static unsafe void FreeGCHandle(GcHandleHolder* d)
     {
         // The handle slot is zeroed after Free, so a second call does not free the same handle
         // twice.
@@ -530,7 +530,7 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static unsafe void DeallocateBuffer(std.StdCopyOnlyGamma* d, IRSLicenseManager.SRSLicenseInfo* _Ptr, uint _Count)
+    internal static unsafe void DeallocateBuffer(StdCopyOnlyGamma* d, IRSLicenseManager.SRSLicenseInfo* _Ptr, uint _Count)
     {
         delete((void*)_Ptr);
     }
@@ -549,7 +549,7 @@ internal unsafe partial class Module1
         return d;
     }
 
-    internal static unsafe void ReleaseSharedCount(boost.BoostSharedHandle* d)
+    internal static unsafe void ReleaseSharedCount(BoostSharedHandle* d)
     {
         boost.detail.shared_count* sharedCount = (boost.detail.shared_count*)((byte*)d + 4);
         if (*((int*)sharedCount) != 0)
@@ -574,7 +574,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void DestroyTabInfo(CTormeraTabCtrl.TabInfo* d)
     {
-        cje((ATL.AtlValue*)((byte*)d + 4));
+        cje((AtlValue*)((byte*)d + 4));
     }
 
     internal static unsafe CTormeraTabCtrl.TabInfo* CopyTabInfo(CTormeraTabCtrl.TabInfo* d, CTormeraTabCtrl.TabInfo* e)
@@ -582,7 +582,7 @@ internal unsafe partial class Module1
         *((int*)d) = *((int*)e);
         // The value at offset 4 goes through cjd instead of a raw copy, so its own copy semantics
         // apply. The three ints after it are copied as plain values.
-        cjd((ATL.AtlValue*)((byte*)d + 4), (ATL.AtlValue*)((byte*)e + 4));
+        cjd((AtlValue*)((byte*)d + 4), (AtlValue*)((byte*)e + 4));
         *((int*)d + 2) = *((int*)e + 2);
         *((int*)d + 3) = *((int*)e + 3);
         *((int*)d + 4) = *((int*)e + 4);
@@ -834,7 +834,7 @@ internal unsafe partial class Module1
         bny((CPowerManagementThread*)((byte*)d + 4), dtTime);
     }
 
-    internal static unsafe boost.BoostSharedHandle* InitSharedCount(boost.BoostSharedHandle* d)
+    internal static unsafe BoostSharedHandle* InitSharedCount(BoostSharedHandle* d)
     {
         *((int*)d) = 0;
         *(int*)((byte*)d + 4) = 0;
@@ -852,7 +852,7 @@ internal unsafe partial class Module1
     internal static unsafe void ReleaseAssociation(SharedPtrOwner* d, SharedPtrOwner.CAssoc* e)
     {
         boost.detail.shared_count* sharedCount;
-        boost.BoostSharedHandle* value = (boost.BoostSharedHandle*)((byte*)e + 8);
+        BoostSharedHandle* value = (BoostSharedHandle*)((byte*)e + 8);
         sharedCount = (boost.detail.shared_count*)((byte*)value + 4);
         // The shared count is released before the association goes back onto the free list at
         // offset 16. Once the live count at offset 12 reaches zero, boq runs on the owner.
@@ -924,14 +924,14 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe void SerializeSharedCounts(CArchive* ar, boost.BoostSharedHandle* pElements, int nCount)
+    internal static unsafe void SerializeSharedCounts(CArchive* ar, BoostSharedHandle* pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
             AfxThrowInvalidArgException();
         }
         uint remaining = (uint)nCount;
-        boost.BoostSharedHandle* current = pElements;
+        BoostSharedHandle* current = pElements;
         if ((*(int*)((byte*)ar + 24) & 1) == 0)
         {
             while (remaining > 0)
@@ -939,7 +939,7 @@ internal unsafe partial class Module1
                 uint chunk = Math.Min(remaining, 268435455u);
                 cio(ar, (void*)current, chunk * 8);
                 remaining = remaining - chunk;
-                current = (boost.BoostSharedHandle*)((byte*)current + (int)(chunk * 8));
+                current = (BoostSharedHandle*)((byte*)current + (int)(chunk * 8));
             }
         }
         else
@@ -954,7 +954,7 @@ internal unsafe partial class Module1
                     AfxThrowArchiveException(3, 0);
                 }
                 remaining = remaining - chunk;
-                current = (boost.BoostSharedHandle*)((byte*)current + (int)(chunk * 8));
+                current = (BoostSharedHandle*)((byte*)current + (int)(chunk * 8));
             }
         }
     }

@@ -11,8 +11,8 @@ internal partial class Module1
         int num = *(int*)((byte*)d + 12);
         if (num != 0)
         {
-            ATL.AtlValue* ptr4 = (ATL.AtlValue*)*(int*)((byte*)d + 16);
-            for (ATL.AtlValue* ptr = (ATL.AtlValue*)num; ptr != ptr4; ptr = (ATL.AtlValue*)((byte*)ptr + 4))
+            AtlValue* ptr4 = (AtlValue*)*(int*)((byte*)d + 16);
+            for (AtlValue* ptr = (AtlValue*)num; ptr != ptr4; ptr = (AtlValue*)((byte*)ptr + 4))
             {
                 DisposeString(ptr);
             }
@@ -37,7 +37,7 @@ internal partial class Module1
         return d;
     }
 
-    internal static unsafe void DeallocatePointer(std.StdCopyOnlyAlpha* d, ATL.AtlValue* _Ptr, uint __unnamed001)
+    internal static unsafe void DeallocatePointer(StdCopyOnlyAlpha* d, AtlValue* _Ptr, uint __unnamed001)
     {
         // The size argument is ignored; the block is released with delete alone.
         @delete((void*)_Ptr);
@@ -125,7 +125,7 @@ internal partial class Module1
         @delete((void*)_Ptr);
     }
 
-    internal static unsafe void SetParentWindow(CRSLicenseManagerImpl* d, WindowHandle* hParendWnd)
+    internal static unsafe void SetParentWindow(CRSLicenseManagerImpl* d, HWND__* hParendWnd)
     {
         *(int*)((byte*)d + 20) = (int)hParendWnd;
     }
@@ -155,8 +155,8 @@ internal partial class Module1
         *(int*)d = *(int*)e;
         // The two fields at offsets 4 and 8 go through ConcatString, while the three ints are
         // copied directly.
-        ConcatString((ATL.AtlValue*)((byte*)d + 4), (ATL.AtlValue*)((byte*)e + 4));
-        ConcatString((ATL.AtlValue*)((byte*)d + 8), (ATL.AtlValue*)((byte*)e + 8));
+        ConcatString((AtlValue*)((byte*)d + 4), (AtlValue*)((byte*)e + 4));
+        ConcatString((AtlValue*)((byte*)d + 8), (AtlValue*)((byte*)e + 8));
         *(int*)((byte*)d + 12) = *(int*)((byte*)e + 12);
         *(int*)((byte*)d + 16) = *(int*)((byte*)e + 16);
         IRSLicenseManager.SRSLicenseOverrides* result = d;
@@ -287,7 +287,7 @@ internal partial class Module1
         ThrowLastWin32Error();
     }
 
-    internal static unsafe void ReleaseEntryStorage(std.StdVectorStorage* d)
+    internal static unsafe void ReleaseEntryStorage(StdVectorStorage* d)
     {
         if (*(int*)((byte*)d + 12) != 0)
         {
@@ -443,7 +443,7 @@ internal partial class Module1
         @delete((void*)_Ptr);
     }
 
-    internal static unsafe void DeallocateEntry(std.NativeCopyG* d, std.StdElementPointer* _Ptr, uint __unnamed001)
+    internal static unsafe void DeallocateEntry(std.NativeCopyG* d, StdElementPointer* _Ptr, uint __unnamed001)
     {
         @delete((void*)_Ptr);
     }

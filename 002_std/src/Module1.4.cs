@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using BelsaTra.Tormera;
+using CppRuntime = CrtImplementationDetails;
 
 internal partial class Module1
 {
@@ -113,7 +114,7 @@ internal partial class Module1
 		return *(int*)((byte*)d + 4) - *(int*)((byte*)_Right + 4) >> 2;
 	}
 
-	internal static unsafe int FindFeatureLimitIndex(CFeatureLimitations* d, PrilaZo.eTormeraFeatures feature)
+	internal static unsafe int FindFeatureLimitIndex(CFeatureLimitations* d, RSLicense.eTormeraFeatures feature)
 	{
 		// Indices are scanned until cbv returns 0, which ends the list and gives -1; only values 6
 		// and 7 count as a match.

@@ -56,903 +56,707 @@ internal partial class Module1
   [FixedAddressValueType]
   internal static Progress.State initializedPerAppDomain;
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyRecordingTimerManager(CRecordingTimerManager* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe exception* ConstructException(exception* p0, exception* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void* @new(uint p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void DestroyString(ATL.CStringW* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyException(exception* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void FreeMemory(void* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void @delete(void* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [return: MarshalAs(UnmanagedType.U1)]
   public static extern unsafe bool IsStringEmpty(ATL.CSimpleStringW* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern void _invalid_parameter_noinfo();
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe AnsiString* ConstructAnsiString(AnsiString* p0, AnsiString* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void RefreshServerMap(CServerMap* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   [return: MarshalAs(UnmanagedType.U1)]
   public static extern unsafe bool TryRefreshServerMap(CServerMap* p0, [MarshalAs(UnmanagedType.U1)] bool p1, bool* p2);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe ATL.CStringW* ConstructString(ATL.CStringW* p0, sbyte* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void QueryStations(CStationsDbFacade* p0, StationList* p1, ATL.CStringW* p2, ATL.CStringW* p3, ATL.CStringW* p4, int p5, CStationsDbFacade.eOrderStationsBy p6, [MarshalAs(UnmanagedType.U1)] bool p7, int p8);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyStationsDbFacade(CStationsDbFacade* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe ATL.CStringW* GetRtdbFilename(ATL.CStringW* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe CStationsDbFacade* ConstructStationsDbFacade(CStationsDbFacade* p0, ATL.CStringW* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int GetRunningRipperCount(CRipperThreadManager* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern double ceil(double p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CServerMap* GetServerMap();
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CServerInfo* GetServerInfo(CServerMap* p0, int p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int SystemTimeToVariantTime(_SYSTEMTIME* p0, double* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int VariantTimeToSystemTime(double p0, _SYSTEMTIME* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void LoadRecordingTimers(CRecordingTimerManager* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe IRecTimerNotifier.eNotifyCode AddRecordingTimer(CRecordingTimerManager* p0, CRecordingTimer* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe IRecTimerNotifier.eNotifyCode CreateRecordingTimer(CRecordingTimerManager* p0, int p1, ATL.CStringW* p2, ATL.COleDateTime* p3, ATL.COleDateTime* p4, CRecordingTimer.eRipJobStatus p5);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe char* GetStringBuffer(ATL.CSimpleStringW* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe ATL.CStringW* ConstructString(ATL.CStringW* p0, ATL.CStringW* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void DestroyAnsiString(AnsiString* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe AnsiString* ConstructAnsiString(AnsiString* p0, sbyte* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe ATL.CStringW* ConstructString(ATL.CStringW* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe exception* ConstructException(exception* p0, sbyte** p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern int __CxxQueryExceptionSize();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe int __CxxDetectRethrow(void* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void* AllocateArray(uint p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe CSHServerInfo.StreamType GetStreamType(CSHServerInfo* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe ATL.CStringW* AssignString(ATL.CStringW* p0, ATL.CStringW* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe ATL.CSimpleStringW* ConstructSimpleString(ATL.CSimpleStringW* p0, ATL.IAtlStringMgr* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe ATL.IAtlStringMgr* AfxGetStringManager();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe void DestroySimpleString(ATL.CSimpleStringW* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void AfxThrowMemoryException();
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void AfxThrowOleException(int p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe ATL.CStringW* AssignString(ATL.CStringW* p0, char* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe exception* ConstructException(exception* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe ATL.CStringW* AppendString(ATL.CStringW* p0, ATL.CSimpleStringW* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe ATL.CStringW* AppendString(ATL.CStringW* p0, char* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void ConcatenateStrings(ATL.CSimpleStringW* p0, char* p1, int p2, char* p3, int p4);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe ATL.CStringW* ConstructString(ATL.CStringW* p0, ATL.IAtlStringMgr* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe ATL.IAtlStringMgr* GetStringManager(ATL.CStringW* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe int InterlockedCompareExchange(int* p0, int p1, int p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe void SysFreeString(char* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int VarBstrFromDate(double p0, uint p1, uint p2, char** p3);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int atol(sbyte* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe double atof(sbyte* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe char* MultiByteToWideString(sbyte* p0, uint p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe sbyte* GetElementText(TiXmlElement* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe TiXmlNode* LinkEndChild(TiXmlNode* p0, TiXmlNode* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe sbyte* WideToMultiByteString(char* p0, uint p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyXmlElement(TiXmlElement* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe TiXmlElement* ConstructXmlElement(TiXmlElement* p0, sbyte* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int StopServer(CServerInfoOperationManager* p0, int p1, eServerStopCode p2);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern void Sleep(uint p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern uint MakeRipMode(ushort p0, ushort p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CServerInfoOperationManager* GetServerInfoOperationManager();
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe eServerStopCode StartServerRecording(CServerInfoOperationManager* p0, int p1, uint p2, CRecordingTimer* p3);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe IRecTimerNotifier.eNotifyCode ValidateStartTime(ATL.COleDateTime* p0, ATL.COleDateTime* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe IRecTimerNotifier.eNotifyCode ValidateEndTime(ATL.COleDateTime* p0, ATL.COleDateTime* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern IRecTimerNotifier.eNotifyCode ValidateStationId(int p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe IRecTimerNotifier.eNotifyCode ValidateTimeRange(ATL.COleDateTime* p0, ATL.COleDateTime* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int _localtime64_s(tm* p0, long* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe long _time64(long* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int LoadStringResource(ATL.CStringW* p0, uint p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe int GetStringLength(ATL.CSimpleStringW* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe int WideStringLength(char* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe ATL.CStringW* ConstructString(ATL.CStringW* p0, char* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void CopyXmlUnknown(TiXmlUnknown* p0, TiXmlUnknown* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void CopyXmlText(TiXmlText* p0, TiXmlText* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyXmlNode(TiXmlNode* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe TiXmlNode* ConstructXmlNode(TiXmlNode* p0, TiXmlNode.NodeType p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe TiXmlElement* FirstChildElement(TiXmlNode* p0, sbyte* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe AnsiString* AssignAnsiString(AnsiString* p0, sbyte* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int CompareStrings(ATL.CStringW* p0, char* p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe CPlex* CreatePlex(CPlex** p0, uint p1, uint p2);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe uint ReadArchive(CArchive* p0, void* p1, uint p2);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void AfxThrowArchiveException(int p0, char* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void WriteArchive(CArchive* p0, void* p1, uint p2);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe void FreePlexChain(CPlex* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe uint ReadArchiveCount(CArchive* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void WriteArchiveCount(CArchive* p0, uint p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe CSyncObject* ConstructSyncObject(CSyncObject* p0, char* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe int UnlockSingleLock(CSingleLock* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe CSingleLock* ConstructSingleLock(CSingleLock* p0, CSyncObject* p1, int p2);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroySyncObject(CSyncObject* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void StartRipping(CRipPage* p0, ATL.CStringW* p1, int p2, ATL.CStringW* p3, [MarshalAs(UnmanagedType.U1)] bool p4);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void EnableRipPage(CRipPage* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void InitializeRipperApp(CRipperDllApp* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe int PreTranslateThreadMessage(CWinThread* p0, tagMSG* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void LoadTranslatableStrings(CTranslatableStrings* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void xmlCleanupParser();
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void ExitRipperApp(CRipperDllApp* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern void CleanupRipper();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void DestroyRipperApp(CRipperDllApp* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void StopAllRippers(CRipperThreadManager* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void AddRipperListener(CRipperThreadManager* p0, CRipperListener* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void GetRecordingTimerIds(CRecordingTimerManager* p0, CStringArray* p1, CRecordingTimer.eRipJobStatus p2, int p3, int p4);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
   public static extern unsafe void DestroyStringArray(CStringArray* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CStringArray* ConstructStringArray(CStringArray* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void ConstructRipperApp(CRipperDllApp* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyDbDownloader(CDBDownloader* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CStationsTopArtistsQuery* ConstructTopArtistsQuery(CStationsTopArtistsQuery* p0, SharedPtr* p1, ATL.CStringW* p2, uint p3);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void ExecuteRunnable(IRunnable* p0, int p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void StartRipperThreads(CRipperThreadManager* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CRipPage* GetRipPage(CRipperDllApp* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void StopRecordingTimers(CRecordingTimerManager* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void SetRecordingTimerNotifier(CRecordingTimerManager* p0, IRecTimerNotifier* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void SetPowerManager(CRecordingTimerManager* p0, IPowerManager* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void InitializeCountryCodes(CCountryCodeHelper* p0, ITormeraManager* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void DestroyCountryCodeHelper(CCountryCodeHelper* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe CCountryCodeHelper* ConstructCountryCodeHelper(CCountryCodeHelper* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe int GetServerCount(CServerMap* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe int GetMaxRecordings(CAutoRipConfig* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void RemoveServerInfo(CServerMap* p0, int p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CDBUpdateConfig* GetDbUpdateConfig();
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe ATL.CStringW* GetDbUpdateUrl(CDBUpdateConfig* p0, ATL.CStringW* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe int InitializeRipperComponent(CRipperDllApp* p0, ITormeraManager* p1, CRecordingTimerManager* p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [return: MarshalAs(UnmanagedType.U1)]
   public static extern unsafe bool IsDbDownloadRunning(CDBDownloader* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void StartDbDownload(CDBDownloader* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void StopDbDownload(CDBDownloader* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe CDBDownloader* ConstructDbDownloader(CDBDownloader* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void SetUrlOpener(IUrlOpener* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe CAutoRipConfig* GetAutoRipConfig();
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void InitializeAutoRipConfig(CAutoRipConfig* p0, AudioCutterCore.IAudioCutterCore* p1, CRecordingTimerManager* p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe AudioCutterCore.IAudioCutterCore* CreateAudioCutterCore();
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   [return: MarshalAs(UnmanagedType.U1)]
   public static extern bool IsRTDBGood();
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void SetTraceLevel(int p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe ATL.CStringW* GetTraceFolder(ATL.CStringW* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe TraceLevel GetTraceLevel(char* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void SetTraceFilePrefix(char* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void SmartAddBackSlash(ATL.CStringW* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void LoadRsConfig(RSConfig* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void SaveRsConfig(RSConfig* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void ApplyRsConfig(RSConfig* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void ResetRsConfig(RSConfig* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void DestroyRsConfig(RSConfig* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void AddRsModule(RSConfig* p0, CRSModule* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void RemoveRsModule(RSConfig* p0, CRSModule* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern void xmlInitParser();
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int _wtoi(char* p0);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int OpenRipperUrl(CRipperDllApp* p0, ATL.CStringW* p1);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int OpenRipperFile(CRipperDllApp* p0, ATL.CStringW* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe int OpenRipperStation(CRipperDllApp* p0, ATL.CStringW* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe ATL.CStringW* GetFileLocation(ATL.CStringW* p0, ATL.CStringW* p1, ATL.CStringW* p2);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int GetTabIconId(CRadioTab* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe int GetTabTitleId(CRadioTab* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe int GetTabOrder(CRadioTab* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe void ResolveFileLocation(ATL.CStringW* p0, ATL.CStringW* p1, ATL.CStringW* p2, bool* p3);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern int AfxDeactivateActCtx(uint p0, uint p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe AFX_MODULE_STATE* AfxGetStaticModuleState();
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.ThisCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe AFX_MAINTAIN_STATE2* ConstructMaintainState(AFX_MAINTAIN_STATE2* p0, AFX_MODULE_STATE* p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe CRipperThreadManager* GetRipperThreadManager();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern unsafe CRecordingTimerManager* ConstructRecordingTimerManager(CRecordingTimerManager* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void SetStationsDbOption(CStationsDbFacade* p0, int p1);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe uint WaitForSingleObject(void* p0, uint p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int AfxMessageBox(char* p0, uint p1, uint p2);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe uint RegisterWindowMessageW(char* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern void AfxThrowInvalidArgException();
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int memmove_s(void* p0, uint p1, void* p2, uint p3);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int InternalDllMain(HINSTANCE__* p0, uint p1, void* p2);
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern int AfxIsModuleDll();
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe HINSTANCE__* AfxGetInstanceHandleHelper();
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int RawDllMain(HINSTANCE__* p0, uint p1, void* p2);
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void* _getFiberPtrId();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern void _amsg_exit(int p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   public static extern void __security_init_cookie();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern void ThrowModuleLoadException(string p0, Exception p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void ThrowModuleLoadException(string p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern void ThrowModuleLoadFailure();
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void ThrowModuleUninitializeException(Exception p0, Exception p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern void AddUninitializer(EventHandler p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern void _cexit();
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern void terminate();
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void* _encode_pointer(void* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void* _decode_pointer(void* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
   public static extern unsafe void* _encoded_null();
 
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe int crExceptionFilter(uint p0, _EXCEPTION_POINTERS* p1);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern void DebugBreak();
 
-  [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [SuppressUnmanagedCodeSecurity]
   public static extern unsafe void SafeShowMessageBox(char* p0);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe int TerminateProcess(void* p0, uint p1);
 
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   public static extern unsafe void OutputDebugStringW(char* p0);
 
-  [MethodImpl(MethodImplOptions.Unmanaged)]
   [SuppressUnmanagedCodeSecurity]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe void* GetCurrentProcess();
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+  [MethodImpl(MethodImplOptions.PreserveSig)]
   [return: MarshalAs(UnmanagedType.U1)]
   public static extern unsafe bool WriteMiniDump(_EXCEPTION_POINTERS* p0, ATL.CStringW* p1, _MINIDUMP_TYPE p2);
 
   [SuppressUnmanagedCodeSecurity]
-  [MethodImpl(MethodImplOptions.Unmanaged)]
-  [DllImport("", EntryPoint = "", ExactSpelling = false, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
   public static extern unsafe int crGetLastErrorMsgW(char* p0, uint p1);
 
   internal static unsafe void DestroySharedCount(boost.detail.shared_count* c)
@@ -1740,11 +1544,6 @@ internal partial class Module1
     AddUninitializer(DomainUnload);
   }
 
-  internal static void RunAppExitCallback()
-  {
-    _app_exit_callback();
-  }
-
   internal static unsafe int DomainExitCallback(void* cookie)
   {
     _exit_callback();
@@ -1987,65 +1786,6 @@ internal partial class Module1
       ReleaseLockObject();
   }
 
-  [DebuggerStepThrough]
-  internal static unsafe int _initatexit_m()
-  {
-    bool flag;
-    int result;
-    flag = true;
-    result = 0;
-    // The result is 1 only when the lock is ready, and only then is the exit table allocated.
-    if (InitializeLock() == flag)
-    {
-      delegate*<void>* value;
-      // The 128 bytes hold 32 entries of 4-byte function pointers, which matches the list size of
-      // 32. The pointer is stored encoded.
-      value = (delegate*<void>*)_encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
-      onExitBegin = value;
-      onExitEnd = value;
-      exitListSize = 32u;
-      result = 1;
-    }
-    return result;
-  }
-
-  [DebuggerStepThrough]
-  internal static unsafe int _initatexit_app_domain()
-  {
-    bool flag;
-    flag = true;
-    // The table is set up only if the lock is ready, yet this always returns 1.
-    if (InitializeLock() == flag)
-    {
-      delegate*<void>* value;
-      value = (delegate*<void>*)_encode_pointer(Marshal.AllocHGlobal(128).ToPointer());
-      __onexitbegin_app_domain = value;
-      __onexitend_app_domain = value;
-      __exit_list_size_app_domain = 32u;
-    }
-    return 1;
-  }
-
-  [DebuggerStepThrough]
-  internal static ModuleHandle GetThisModuleHandle()
-  {
-    return typeof(ThisModule).Module.ModuleHandle;
-  }
-
-  [DebuggerStepThrough]
-  internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
-  {
-    ModuleHandle moduleHandle;
-    RuntimeMethodHandle runtimeMethodHandle;
-    IntPtr functionPointer;
-    moduleHandle = GetThisModuleHandle();
-    // The value passed in is a metadata token, not a callable address. It is resolved against this
-    // module to get the real entry point.
-    runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int)methodToken);
-    functionPointer = runtimeMethodHandle.GetFunctionPointer();
-    return (delegate*<void*>)functionPointer.ToPointer();
-  }
-
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool IsCrashReportEnabled()
   {
@@ -2075,7 +1815,7 @@ internal partial class Module1
     return num2 != 0;
   }
 
-  internal static unsafe _MINIDUMP_TYPE GetMiniDumpType()
+  internal static unsafe _MINIDUMP_TYPE GetCrashReportMiniDumpType()
   {
     int profileIntW;
     // When the setting is missing, the dump type defaults to 324, and whatever integer is stored

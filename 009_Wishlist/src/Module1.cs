@@ -4,20 +4,17 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
+
 using Wishlist;
 
-using ArtistBrowserDataModel;
+using BelsaTra.ArtistBrowser;
 [assembly: System.Reflection.AssemblyVersion("0.0.0.0")]
 
 
 internal partial class Module1
 {
-	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern char* GetStringBuffer(ATL.SimpleStringHandle* p0);
-	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-	[SuppressUnmanagedCodeSecurity]
-	public static extern void AfxThrowInvalidArgException();
 	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern int MultiByteToWideChar(uint CodePage, uint dwFlags, sbyte* lpMultiByteStr, int cchMultiByte, char* lpWideCharStr, int cchWideChar);
@@ -27,33 +24,28 @@ internal partial class Module1
 	[DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern int WideCharToMultiByte(uint CodePage, uint dwFlags, char* lpWideCharStr, int cchWideChar, sbyte* lpMultiByteStr, int cchMultiByte, sbyte* lpDefaultChar, int* lpUsedDefaultChar);
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern void* AllocateArray(uint p0);
-	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void FreeArray(void* p0);
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[MethodImpl(MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void xmlFreeDoc(_xmlDoc* p0);
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[MethodImpl(MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void WishListAddTrack(CWishList* p0, NativeHandle* p1, NativeHandle* p2, NativeHandle* p3, Track* p4);
-	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void InsertStringAt(CStringArray* p0, int p1, NativeHandle* p2);
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[MethodImpl(MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void ShowStatusDialog(CBaseTabStatusDlg* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[MethodImpl(MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe static extern bool ApplySkinToStatusDialog(CBaseTabStatusDlg* p0, ISkinParser* p1);
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[MethodImpl(MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe static extern bool ApplySkinToPage(CBasePage* p0, ISkinParser* p1);
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+	[MethodImpl(MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe static extern bool AreStringsEqual(char* p0, char* p1);
@@ -453,7 +445,7 @@ internal partial class Module1
 		bool result = aip(new string(tg), new string(th), 0) == 0;
 		return result;
 	}
-	internal unsafe static _MINIDUMP_TYPE GetMiniDumpType()
+	internal unsafe static _MINIDUMP_TYPE GetWishlistMiniDumpType()
 	{
 		int num = aip(new string(tg), "MiniDumpType", 324);
 		_MINIDUMP_TYPE result = (_MINIDUMP_TYPE)num;

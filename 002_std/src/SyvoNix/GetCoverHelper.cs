@@ -3,11 +3,11 @@ namespace SyvoNix
     class GetCoverHelper
     {
         string id;
-        CytaRo.AutoTag.CoverResultDelegate resultCallback;
+        AutoTag.CoverResultDelegate resultCallback;
         /// <summary>
         /// Keeps the lookup ID and the callback that later receives the cover result for that ID.
         /// </summary>
-        public GetCoverHelper(string amazonID, CytaRo.AutoTag.CoverResultDelegate deleg)
+        public GetCoverHelper(string amazonID, AutoTag.CoverResultDelegate deleg)
         {
             id = amazonID;
             resultCallback = deleg;
