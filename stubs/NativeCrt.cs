@@ -20,6 +20,7 @@ public struct _s__ThrowInfo { }
 public struct tm { }
 public struct type_info { }
 public enum TraceLevel {  }
+public enum __enative_startup_state { __uninitialized }
 
 namespace Microsoft.VisualC
 {

@@ -632,12 +632,12 @@ internal partial class Module1
         int num2;
         if (num == 0)
         {
-            ThrowOleError(-2147024809);
+            ThrowHResult(-2147024809);
         }
         num2 = nLength >= 0 ? 1 : 0;
         if (num2 == 0)
         {
-            ThrowOleError(-2147024809);
+            ThrowHResult(-2147024809);
         }
         int num3;
         if (pszFixedBuffer != null)
@@ -650,7 +650,7 @@ internal partial class Module1
         }
         if (num3 == 0)
         {
-            ThrowOleError(-2147024809);
+            ThrowHResult(-2147024809);
         }
         // When on the heap, a length that still exceeds the inline buffer keeps existing
         // characters through _recalloc. A length that fits frees the heap block and switches back
@@ -662,7 +662,7 @@ internal partial class Module1
                 char* ptr = (char*)_recalloc((void*)*ppBuff, (uint)nLength, 2U);
                 if (ptr == null)
                 {
-                    ThrowOleError(-2147024882);
+                    ThrowHResult(-2147024882);
                 }
                 *ppBuff = ptr;
             }
@@ -683,7 +683,7 @@ internal partial class Module1
         // This catches a failed calloc. The _recalloc path was already checked above.
         if (*ppBuff == null)
         {
-            ThrowOleError(-2147024882);
+            ThrowHResult(-2147024882);
         }
     }
 
@@ -781,7 +781,7 @@ internal partial class Module1
         {
             num = ((lastError & 65535U) | 458752U | 2147483648U);
         }
-        ThrowOleError((int)num);
+        ThrowHResult((int)num);
     }
 
     internal static int ComputeLicenseIndex(eRSProduct product, byte version, RSLicense.eTormeraFeatures feature)

@@ -263,7 +263,7 @@ internal partial class Module1
 		// flag, so attach and detach always come in pairs.
 		if (*(int*)d != 0)
 		{
-			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 1U, 0);
+			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 1U, null);
 		}
 		return d;
 	}
@@ -272,19 +272,19 @@ internal partial class Module1
 	{
 		if (*(int*)d != 0)
 		{
-			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 0U, 0);
+			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 0U, null);
 		}
 	}
 
 	internal unsafe static PostRawDllMain* RunRawDllMainAttach(PostRawDllMain* d)
 	{
-		Module1.RawDllMain((void*)0, 1U, (void*)0);
+		Module1.RawDllMain(null, 1U, (void*)0);
 		return d;
 	}
 
 	internal unsafe static void RegisterRawDllMainExit()
 	{
-		Module1.RawDllMain((void*)0, 1U, (void*)0);
+		Module1.RawDllMain(null, 1U, (void*)0);
 		// Attach runs now, and the matching detach (reason 0) is registered to run at managed
 		// exit.
 		Module1._atexit_m(&Module1.RunRawDllMainDetach);
@@ -292,7 +292,7 @@ internal partial class Module1
 
 	internal unsafe static void RunRawDllMainDetach()
 	{
-		Module1.RawDllMain((void*)0, 0U, (void*)0);
+		Module1.RawDllMain(null, 0U, (void*)0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
