@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using BelsaTra.Tormera;
+using CppRuntime = CrtImplementationDetails;
 
 internal partial class Module1
 {
@@ -113,7 +114,7 @@ internal partial class Module1
 		return *(int*)((byte*)d + 4) - *(int*)((byte*)_Right + 4) >> 2;
 	}
 
-	internal static unsafe int FindFeatureLimitIndex(CFeatureLimitations* d, PrilaZo.eTormeraFeatures feature)
+	internal static unsafe int FindFeatureLimitIndex(CFeatureLimitations* d, RSLicense.eTormeraFeatures feature)
 	{
 		// Indices are scanned until cbv returns 0, which ends the list and gives -1; only values 6
 		// and 7 count as a match.
@@ -262,7 +263,7 @@ internal partial class Module1
 		// flag, so attach and detach always come in pairs.
 		if (*(int*)d != 0)
 		{
-			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 1U, 0);
+			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 1U, null);
 		}
 		return d;
 	}
@@ -271,19 +272,19 @@ internal partial class Module1
 	{
 		if (*(int*)d != 0)
 		{
-			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 0U, 0);
+			InternalDllMain((HINSTANCE__*)(*(int*)((byte*)d + 4)), 0U, null);
 		}
 	}
 
 	internal unsafe static PostRawDllMain* RunRawDllMainAttach(PostRawDllMain* d)
 	{
-		Module1.RawDllMain((void*)0, 1U, (void*)0);
+		Module1.RawDllMain(null, 1U, (void*)0);
 		return d;
 	}
 
 	internal unsafe static void RegisterRawDllMainExit()
 	{
-		Module1.RawDllMain((void*)0, 1U, (void*)0);
+		Module1.RawDllMain(null, 1U, (void*)0);
 		// Attach runs now, and the matching detach (reason 0) is registered to run at managed
 		// exit.
 		Module1._atexit_m(&Module1.RunRawDllMainDetach);
@@ -291,7 +292,7 @@ internal partial class Module1
 
 	internal unsafe static void RunRawDllMainDetach()
 	{
-		Module1.RawDllMain((void*)0, 0U, (void*)0);
+		Module1.RawDllMain(null, 0U, (void*)0);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
