@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text;
 using ManagedInterfaces;
 
@@ -31,11 +33,37 @@ namespace EncodingProfiles
         }
 
         /// <summary>
+        /// The data model over the profiles business logic, created on the first call from the profiles data
+        /// file shipped with the program (the user's saved copy when present), for the UI host.
+        /// </summary>
+        public IEncodingProfilesDataModel GetDataModel()
+        {
+            if (dataModel == null)
+                dataModel = CreateDataModel(Path.Combine(AppContext.BaseDirectory, "EncodingProfiles.xml"),
+                    Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CytaRo", "EncodingProfiles.xml"),
+                    EncodingProfilesPrompts.AskToSave, EncodingProfilesPrompts.AskName);
+            return dataModel;
+        }
+
+        /// <summary>
+        /// Builds the store, the business logic over it and the data model, and loads the profiles.
+        /// </summary>
+        unsafe internal static EncodingProfilesDataModel CreateDataModel(string shippedFile, string userFile,
+            Func<bool> askToSave, Func<string, string> askName)
+        {
+            EncodingProfilesStore store = new EncodingProfilesStore(shippedFile, userFile, askToSave, askName);
+            EncodingProfilesDataModel model = new EncodingProfilesDataModel(CEncodingProfilesBusinessLogic.Create(store));
+            model.reloadProfiles();
+            return model;
+        }
+
+        /// <summary>
         /// Constructor
         /// </summary>
         private EncodingProfilesComponent() { ; }
 
         // Data member
 		private static EncodingProfilesComponent theComponent = null; // singleton instance
+        private IEncodingProfilesDataModel dataModel = null;
     }
 }

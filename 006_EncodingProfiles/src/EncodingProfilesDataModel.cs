@@ -207,6 +207,7 @@ namespace EncodingProfiles
             {
                 return selectedMetaProfile;
             }
+            set { SetSelectedMetaProfile(value); }
         }
 
         /// <summary>
