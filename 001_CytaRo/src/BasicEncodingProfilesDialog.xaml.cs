@@ -83,14 +83,12 @@ namespace CytaRo
                 this.buttonMetaProfiles.Resources = new ResourceDictionary();
             }
 
-            // Resources.Add throws on a duplicate key, so a second skinControls call on the same
-            // instance throws here; these three keys are not removed first, unlike the brushes
-            // below.
-            this.buttonMetaProfiles.Resources.Add("bitmap_audio", ImageUtils.GetImageWithTransparentBackground(
+            // The indexer replaces the bitmaps of an earlier skin, so the skin can be reloaded.
+            this.buttonMetaProfiles.Resources["bitmap_audio"] = (ImageUtils.GetImageWithTransparentBackground(
                 (BitmapImage)skin.GetSkinImage(sdfName, this.cmpName, "cb_basic_meta_profiles", "bitmap_audio"), Colors.White));
-            this.buttonMetaProfiles.Resources.Add("bitmap_video", ImageUtils.GetImageWithTransparentBackground(
+            this.buttonMetaProfiles.Resources["bitmap_video"] = (ImageUtils.GetImageWithTransparentBackground(
                 (BitmapImage)skin.GetSkinImage(sdfName, this.cmpName, "cb_basic_meta_profiles", "bitmap_video"), Colors.White));
-            this.buttonMetaProfiles.Resources.Add("bitmap_video2audio", ImageUtils.GetImageWithTransparentBackground(
+            this.buttonMetaProfiles.Resources["bitmap_video2audio"] = (ImageUtils.GetImageWithTransparentBackground(
                 (BitmapImage)skin.GetSkinImage(sdfName, this.cmpName, "cb_basic_meta_profiles", "bitmap_video2audio"), Colors.White));
 
             // Remove before Add lets the skin be reloaded: Add would throw if the key were already

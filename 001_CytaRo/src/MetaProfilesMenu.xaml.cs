@@ -63,6 +63,7 @@ namespace CytaRo
 			widthConverter.Initialize(this.Width, 17.0);
 
 			bool bSeparatorVisible = false;
+			separator.Visibility = Visibility.Collapsed;
 			List<IMetaProfile> metaProfiles1 = new List<IMetaProfile>();
 			List<IMetaProfile> metaProfiles2 = new List<IMetaProfile>();
 			// Built-in profiles go to the first list and user-defined ones to the second; the
