@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -45,16 +46,24 @@ namespace CytaRo.Tests
         }
 
         [Fact]
-        public void AddedJobsAreListedAndKeptBetweenRuns()
+        public void AddedJobsAreListedByStartDateAndKeptBetweenRuns()
         {
             AddJob(90, 120);
             AddJob(10, 20);
+            AddJob(30, 40);
             Assert.Equal("Jazz", Model.RecordingTimers[0].StationName);
+            SortRecTimerByStartDate sort = new SortRecTimerByStartDate();
+            List<IRecordingTimer> sorted = Model.RecordingTimers.ToList();
+            sorted.Sort(sort.Compare);
+            Assert.Equal(new[] { 10, 30, 90 }, sorted.Select(t => (int)(t.StartDate - now).TotalMinutes));
+            sort.SwitchSortDirection();
+            sorted.Sort(sort.Compare);
+            Assert.Equal(new[] { 90, 30, 10 }, sorted.Select(t => (int)(t.StartDate - now).TotalMinutes));
 
             component.Dispose();
             component = Start();
 
-            Assert.Equal(new[] { now.AddMinutes(90), now.AddMinutes(10) }, Model.RecordingTimers.Select(t => t.StartDate));
+            Assert.Equal(new[] { now.AddMinutes(90), now.AddMinutes(10), now.AddMinutes(30) }, Model.RecordingTimers.Select(t => t.StartDate));
             Assert.Equal(now.AddMinutes(120), Model.RecordingTimers[0].EndDate);
             Assert.All(Model.RecordingTimers, t => Assert.Equal(0, t.Status));
         }
