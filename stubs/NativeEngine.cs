@@ -58,11 +58,9 @@ public struct CCountryCodeHelper { }
 public struct CDBDownloader { }
 public struct CDBUpdateConfig { }
 public struct CRadioTab { }
-public struct CRecordingTimerManager { }
 public struct CRipPage { }
 public struct CRipperDllApp { }
 public struct CRipperListener { }
-public struct CRipperThreadManager { }
 public struct CRipperTormeraComponentDll { }
 public struct CServerInfo { }
 public struct CServerInfoOperationManager { }
