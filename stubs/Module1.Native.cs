@@ -8,6 +8,7 @@ internal unsafe partial class Module1
 {
     // ATL strings, std containers and boost counts
     internal static extern void cjb(AtlValue* d, AtlValue* e);
+    internal static extern void cjb(AtlValue* d);
     internal static extern void cje(AtlValue* d);
     internal static extern void ConcatString(AtlValue* d, AtlValue* e);
     internal static extern void DisposeString(AtlValue* d);

@@ -11,4 +11,5 @@ namespace ATL
     public struct IAtlStringMgr { }
     public struct SimpleStringHandle { }
     public struct WideStringBuffer { }
+    public struct CRegKey { }
 }

@@ -3,6 +3,11 @@
 
 namespace boost
 {
+    public struct gi { }
+    public struct gj { }
+    public struct gk { }
+    public struct gl { }
+    public struct gm { }
     public struct DownloadItemPtr { }
     public struct EpisodePtr { }
     public struct FilePtr { }
@@ -12,6 +17,7 @@ namespace boost
 }
 namespace boost.detail
 {
+    public struct WakeupHolder { }
     public struct CountedImpl { }
     public struct shared_count { }
 }
@@ -21,3 +27,4 @@ namespace boost.noncopyable_
 }
 
 public struct SharedPtr { }
+public struct SharedPtrOwner { public struct CAssoc { } }

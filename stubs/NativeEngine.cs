@@ -21,7 +21,42 @@ public struct NativeHandle { }
 public struct ObjectRoot { }
 public struct RSConfig { }
 public struct RSConfigKey { }
-public struct ITormeraTabComponent { public enum ETabComponent { TAB_COMPONENT_ITormera_Tab_v1 } }
+public struct TormeraManagerImpl { }
+public struct CTormeraManager { }
+public struct CSkinLedTabButton { }
+public struct CMFCTabsContainer4Wpf { }
+public struct CDialogWithExceptionHandler { }
+public struct CLanguageSupport { }
+public struct CPowerManagement { }
+public struct CPowerManagementThread { }
+public struct CSkinParsersManager { }
+public struct CTormeraActions { public struct SAction { } }
+public struct CTormeraCmdLineParser { public struct CommandLine { } }
+public struct CTormeraTabCtrl { public struct TabInfo { } }
+public struct ITormeraActions { public enum eLedButtons { BeatsButton, MediaOrganizerButton, TuneItUpButton, OldContentButton, OnlinePlayerButton, LocalPlayerButton } }
+public struct ITormeraCfg { public enum ETormeraDll { } }
+public struct IAutoLoadManager { }
+public struct IAutoRipper { }
+public struct ICOMediator { }
+public struct IConvertFiles { }
+public struct IConvertFilesOptionsHelper { }
+public struct IDriverOnDemandManager { }
+public struct IEncodingProfiles { }
+public struct IFingerprintManager { }
+public struct IGlobalPlayer { }
+public struct IJobSectionManager { }
+public struct IMetaWebWrapper { }
+public struct INegativeFilter { }
+public struct IOptions { }
+public struct IPodcast { }
+public struct IPostProcessingQueue { }
+public struct IScreenCapture { }
+public struct ITormeraAutotagger { }
+public struct ITormeraFeatures { }
+public struct ITormeraHelp { }
+public struct ITormeraPlayManager { }
+public struct IUsageStatistics { }
+public struct ITormeraTabComponent { public enum ETabComponent { TAB_COMPONENT_ITormera_Tab_v1, Beats, MediaOrganizer, TuneItUp, OldContent, OnlinePlayer, LocalPlayer } }
 namespace ManagedUtilLib
 {
     public struct ProcessInfo { }

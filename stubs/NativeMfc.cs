@@ -13,3 +13,15 @@ public struct CStringArray { }
 public struct CSyncObject { }
 public struct CWinThread { }
 public struct CWnd { }
+public struct AFX_MSGMAP { }
+public struct CDC { }
+public struct CDialog { }
+public struct CRect { }
+public struct CRuntimeClass { }
+public struct TabArray { }
+public struct ad { }
+public struct dq { }
+public struct ei { }
+public struct af { public struct CAssoc { } }
+public struct ee { public struct CNode { } }
+public struct ef { public struct CAssoc { } }

@@ -41,6 +41,15 @@ namespace std
     public struct kl { public struct const_iterator { } }
     public struct mm { public struct _Node { } }
     public struct ms { public struct _Node { } }
+    public struct dg { public struct const_iterator { } }
+    public struct dh { public struct const_iterator { } }
+    public struct dy { public struct _Node { } }
+    public struct dz { public struct _Node { } }
+    public struct ec { }
+    public struct ed { }
+    public struct VectorBase { }
+    public struct VectorIteratorRef { }
+    public struct _Aux_cont { }
 }
 
 public struct ListenerAllocator { }

@@ -8,3 +8,4 @@ public struct _SYSTEMTIME { }
 public struct _RTL_CRITICAL_SECTION { }
 public struct _EXCEPTION_POINTERS { }
 public enum _MINIDUMP_TYPE {  }
+public struct HICON__ { }

@@ -687,7 +687,7 @@ internal unsafe partial class Module1
                 // exception 3 rather than leaving a partially filled element.
                 if (read != expected)
                 {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(3, null);
                 }
                 remaining = remaining - chunk;
                 current = (CTormeraTabCtrl.TabInfo*)((byte*)current + (int)(chunk * 20));
@@ -820,7 +820,7 @@ internal unsafe partial class Module1
             // timeout, so this blocks until the thread's message loop exits. It must not be called
             // from that thread itself.
             PostThreadMessageW((uint)(*(int*)((byte*)d + 4 + 48)), 18u, 0u, 0);
-            WaitForSingleObject(*(int*)((byte*)d + 4 + 44), uint.MaxValue);
+            WaitForSingleObject((void*)*(int*)((byte*)d + 4 + 44), uint.MaxValue);
         }
     }
 
@@ -916,7 +916,7 @@ internal unsafe partial class Module1
                 uint read = cin(ar, (void*)current, expected);
                 if (read != expected)
                 {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(3, null);
                 }
                 remaining = remaining - chunk;
                 current = (double*)((byte*)current + (int)(chunk * 8));
@@ -951,7 +951,7 @@ internal unsafe partial class Module1
                 uint read = cin(ar, (void*)current, expected);
                 if (read != expected)
                 {
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(3, null);
                 }
                 remaining = remaining - chunk;
                 current = (BoostSharedHandle*)((byte*)current + (int)(chunk * 8));
@@ -983,7 +983,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe void RegisterExitHandler()
+    internal static unsafe void RegisterAppExitHandler()
     {
         _atexit_m(&bpm);
     }

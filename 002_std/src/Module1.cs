@@ -9,11 +9,6 @@ internal partial class Module1
         return d;
     }
 
-    internal static unsafe void DestroyFormatString(CFormatString* d)
-    {
-        cje((AtlValue*)d);
-    }
-
     internal static unsafe void DestroyActionSlot(CTormeraActions.SAction* d)
     {
         cje((AtlValue*)((nint)d + 4));
@@ -127,7 +122,7 @@ internal partial class Module1
                 uint num6 = Module1.cin(ar, ptr, num5);
                 // A short read throws an archive exception, so the caller never sees a partly
                 // filled array as if it were complete.
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (ITormeraActions.eLedButtons*)((nint)ptr + (int)(num3 * 4));
             }
@@ -162,7 +157,7 @@ internal partial class Module1
                 uint num3 = num4;
                 uint num5 = num3 * 4u;
                 uint num6 = Module1.cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (CSkinLedTabButton**)((nint)ptr + (int)(num3 * 4));
             }
@@ -233,7 +228,7 @@ internal partial class Module1
                 uint num3 = num4;
                 uint num5 = num3 * 4u;
                 uint num6 = Module1.cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (int*)((nint)ptr + (int)(num3 * 4));
             }
@@ -273,7 +268,7 @@ internal partial class Module1
                 // A read shorter than num5 bytes means the stream ended early, and it throws
                 // below.
                 uint num6 = Module1.cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (CTormeraActions.SAction*)((nint)ptr + (int)(num3 * 12L));
             }
@@ -297,17 +292,8 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void delete(void* d, void* place)
-    {
-    }
-
     internal static unsafe void NoOpObject(CObject* d)
     {
-    }
-
-    internal static unsafe void UnlockSingleLock(CSingleLock* d)
-    {
-        ciw(d);
     }
 
     internal static ITormeraActions.eLedButtons TabTypeToLedButton(ITormeraTabComponent.ETabComponent tabType)
@@ -660,7 +646,7 @@ internal partial class Module1
                 uint num5 = num3 * 4u;
                 uint num6 = Module1.cin(ar, ptr, num5);
                 if (num6 != num5)
-                    AfxThrowArchiveException(3, 0);
+                    AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (ITormeraTabComponent**)((nint)ptr + (int)(num3 * 4));
             }
@@ -727,7 +713,7 @@ internal partial class Module1
                 uint num3 = num4;
                 uint num5 = num3 * 4u;
                 uint num6 = Module1.cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (HWND__**)((nint)ptr + (int)(num3 * 4));
             }
@@ -762,7 +748,7 @@ internal partial class Module1
                 uint num3 = num4;
                 uint num5 = num3 * 4u;
                 uint num6 = Module1.cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (ITormeraCfg.ETormeraDll*)((nint)ptr + (int)(num3 * 4));
             }
@@ -797,7 +783,7 @@ internal partial class Module1
                 uint num3 = num4;
                 uint num5 = num3 * 4u;
                 uint num6 = Module1.cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (ITormeraDll**)((nint)ptr + (int)(num3 * 4));
             }
@@ -833,7 +819,7 @@ internal partial class Module1
                 uint num3 = num4;
                 uint num5 = num3 * 4u;
                 uint num6 = cin(ar, ptr, num5);
-                if (num6 != num5) AfxThrowArchiveException(3, 0);
+                if (num6 != num5) AfxThrowArchiveException(3, null);
                 num -= num3;
                 ptr = (CTormeraCmdLineParser.CommandLine**)((nint)ptr + (int)(num3 * 4));
             }
@@ -859,12 +845,6 @@ internal partial class Module1
 
     internal static unsafe void NoOpContainerBase(std._Container_base_aux* d)
     {
-    }
-
-    internal static int _AfxInitManaged()
-    {
-        int result = 0;
-        return result;
     }
 
     internal static unsafe int GetRectWidth(CRect* d)
@@ -983,11 +963,6 @@ internal partial class Module1
     internal static unsafe void RefreshTabs(TormeraManagerImpl* d)
     {
         Module1.RedrawTabWindow((CTormeraManager*)(*(int*)((nint)d + 8)));
-    }
-
-    internal static unsafe void DestroyUniqueId(CUniqueTormeraId* d)
-    {
-        cje((AtlValue*)d);
     }
 
     internal static unsafe void ReleaseSharedCountGm(boost.gm* d)
