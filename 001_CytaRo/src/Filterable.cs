@@ -1,6 +1,6 @@
 namespace CytaRo
 {
-  interface Filterable
+  public interface Filterable
   {
     /// <summary>
     /// Returns whether the given item passes this filter.

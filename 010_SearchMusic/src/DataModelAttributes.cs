@@ -21,6 +21,18 @@ namespace SearchMusic
       this.nativeBusinessLogic = nativeBusinessLogic;
     }
 
+    /// <summary>
+    /// Frees the native business logic; later calls do nothing.
+    /// </summary>
+    private unsafe void ReleaseUnmanagedResources()
+    {
+      if (nativeBusinessLogic != null)
+      {
+        CProxyToSearchMusicNativeBusinessLogic.Release(nativeBusinessLogic);
+        nativeBusinessLogic = null;
+      }
+    }
+
     private void SafeRelease()
     {
       this.ReleaseUnmanagedResources();

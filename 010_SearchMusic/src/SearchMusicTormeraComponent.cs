@@ -1,6 +1,4 @@
-using Msn.SC.Utilities;
 using ManagedInterfaces;
-using Msn.SC.ArtistBrowser.DataModel;
 
 namespace SearchMusic
 {
@@ -24,8 +22,23 @@ namespace SearchMusic
         private SearchMusicDataModel dataModel;
 
         /// <summary>
-        /// Does nothing while dataModel is null; the private constructor sets it to null and
-        /// nothing shown here assigns it, so the call is skipped.
+        /// The search tab's data model, made on first use (from the UI thread, whose
+        /// synchronization context it keeps); the kernel hands it to MainWnd.AddDataModel.
+        /// </summary>
+        public ISearchMusicDataModel DataModel
+        {
+            get
+            {
+                if (dataModel == null)
+                {
+                    dataModel = new SearchMusicDataModel();
+                }
+                return dataModel;
+            }
+        }
+
+        /// <summary>
+        /// Does nothing while dataModel is null, before DataModel was first asked for.
         /// </summary>
         public virtual void onLicenseChanged()
         {

@@ -149,10 +149,11 @@ namespace SearchMusic
         }
 
         /// <summary>
-        /// Set-only; notifies only on a real change to avoid redundant UI refreshes.
+        /// Notifies only on a real change to avoid redundant UI refreshes.
         /// </summary>
         public ProcessingState PreviousStateWithBg
         {
+            get { return previousStateWithBg; }
             set
             {
                 if (previousStateWithBg != value)
@@ -318,6 +319,7 @@ namespace SearchMusic
 
         public ProcessingState PreviousStateWithBg
         {
+            get { return previousStateWithBg; }
             set
             {
                 if (previousStateWithBg != value)

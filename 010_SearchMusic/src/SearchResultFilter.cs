@@ -102,6 +102,7 @@ namespace SearchMusic
     
     public SearchResultFilter()
     {
+      this.exactWords = new List<string>();
       this.MatchOnlyTitle = false;
       // The Media setter only derives the audio/video flags when the value differs from the
       // current one. mediaType starts at 0, so 2 takes effect here and allows both audio and
@@ -130,8 +131,8 @@ namespace SearchMusic
       set
       {
         // Stored lowercased so the Contains checks against lowercased artist and title ignore
-        // case. The value must not be null.
-        this.text = value.ToLower();
+        // case; null counts as empty.
+        this.text = (value ?? "").ToLower();
       }
     }
     
@@ -229,9 +230,7 @@ namespace SearchMusic
 
       set
       {
-        this.exactText = value;
-        // exactWords is only assigned here, and FilterItem reads exactWords.Count when ExactMatch
-        // is true. So ExactText must be set before filtering with ExactMatch on.
+        this.exactText = value ?? "";
         this.exactWords = ExtractWordsFromText(this.exactText);
       }
     }
