@@ -1,6 +1,7 @@
 using ManagedInterfaces;
 using BelsaTra.ArtistBrowser;
 using System.Runtime.CompilerServices;
+using MusicServices;
 namespace Wishlist
 {
     public class WishlistTormeraComponent : ITormeraComponent
@@ -21,6 +22,22 @@ namespace Wishlist
                 WishlistTormeraComponent.theComponent = new WishlistTormeraComponent();
             }
             return WishlistTormeraComponent.theComponent;
+        }
+        /// <summary>
+        /// The artist browser's data model over the discovery service and the user's wishlist,
+        /// made on first use; the kernel sets its search callbacks and hands it to
+        /// MainWnd.AddDataModel.
+        /// </summary>
+        public DataModelImpl ArtistBrowserDataModel
+        {
+            get
+            {
+                if (null == this.artistBrowserDataModel)
+                {
+                    this.artistBrowserDataModel = new DataModelImpl(new ArtistDiscoveryService(MusicCatalogue.Default), new WishlistStore(WishlistStore.DefaultPath));
+                }
+                return this.artistBrowserDataModel;
+            }
         }
         /// <summary>
         /// Licence changes need no handling here.
