@@ -68,6 +68,32 @@ namespace CytaRo.Tests
             Assert.Equal("all", model.AlbumList.Single().Album);
         }
 
+        private static List<T> Sorted<T>(IEnumerable<T> items, CustomSort sort)
+        {
+            List<T> list = items.ToList();
+            list.Sort((a, b) => sort.Compare(a, b));
+            return list;
+        }
+
+        [Fact]
+        public void TheBrowsersSortsOrderAlbumsByYearAndTracksByTitleIconsAndSequence()
+        {
+            model.RetrieveAlbums("ABBA");
+            CustomSort byYear = new CytaRo.ArtistBrowser.SortAlbumsByYear();
+            Assert.Equal(new[] { "all", "Arrival", "Waterloo" }, Sorted(model.AlbumList, byYear).Select(a => a.Album));
+            byYear.SwitchSortDirection();
+            Assert.Equal(new[] { "all", "Waterloo", "Arrival" }, Sorted(model.AlbumList, byYear).Select(a => a.Album));
+
+            IEnumerable<ArtistTitleItemInterface> tracks = ((AlbumItem)model.AlbumList[2]).Tracks.Reverse();
+            Assert.Equal("Dancing Queen", Sorted(tracks, new CytaRo.ArtistBrowser.SortTracksByTitle())[0].Title);
+            Assert.Equal(new ushort[] { 1, 2, 3, 5, 6 }, Sorted(tracks, new CytaRo.ArtistBrowser.SortTitlesOfAlbumBySequenceNumber()).Select(t => t.SequenceNumber));
+            // the icon sorts put tracks with the icon first, then by title
+            Assert.Equal(new[] { "Dancing Queen", "Knowing Me, Knowing You", "Money, Money, Money" },
+                Sorted(tracks, new CytaRo.ArtistBrowser.SortTracksByDBIcon()).Take(3).Select(t => t.Title));
+            Assert.Equal(new[] { "Dancing Queen", "Knowing Me, Knowing You" },
+                Sorted(tracks, new CytaRo.ArtistBrowser.SortTracksByMOIcon()).Take(2).Select(t => t.Title));
+        }
+
         [Fact]
         public void TheTrackListFiltersByTextByFuzzyTitleAndResets()
         {

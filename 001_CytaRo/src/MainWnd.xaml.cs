@@ -385,6 +385,9 @@ namespace CytaRo
 
             artistBrowserWindow.SetDefaultActionBasedOnTab(activeTabType);
             artistBrowserWindow.PopUp();
+            // an artist given: show the artists similar to it
+            if (!string.IsNullOrEmpty(searchForSimilarArtists))
+                artistBrowserWindow.artistViewControl.OnSimilarArtists(searchForSimilarArtists);
         }
 
         private void SaveWindowState()

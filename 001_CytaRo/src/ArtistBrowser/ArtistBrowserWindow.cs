@@ -94,6 +94,7 @@ namespace CytaRo.ArtistBrowser {
             SearchProposalUserControl control = sender as SearchProposalUserControl;
             DataModelInterface artistBrowserDataModelInterface = this.DataContext as DataModelInterface;
             artistBrowserDataModelInterface.RetrieveProposals(control.Text, control.MaxProposalCount);
+            control.ItemsSource = artistBrowserDataModelInterface.ProposalList;
 
             buttonWish.IsEnabled = !string.IsNullOrEmpty(control.Text);
         }
@@ -138,12 +139,12 @@ namespace CytaRo.ArtistBrowser {
                     dm.Reset();
                     return;
                 }
-                // if triggered done otherwise no action would have been started 
-                tabAlbums.IsSelected = true;
-                RetrieveAlbums(control.Text);
-                dm.ArtistViewControlModel.AddArtistSearchKeyword(control.Text);
-                artistViewControl.OnSimilarArtists(control.Text);
             }
+            // if triggered done otherwise no action would have been started 
+            tabAlbums.IsSelected = true;
+            RetrieveAlbums(control.Text);
+            dm.ArtistViewControlModel.AddArtistSearchKeyword(control.Text);
+            artistViewControl.OnSimilarArtists(control.Text);
         }
 
         private void albumListView_SelectionChanged(object sender, SelectionChangedEventArgs e) {

@@ -115,10 +115,9 @@ namespace CytaRo.ArtistBrowser
         #region events
         #region ArtistSelectionChanged event
         /// <summary>
-        /// Direct routing means only handlers attached to this control receive it. The registered
-        /// name differs from the field and event names.
+        /// Direct routing means only handlers attached to this control receive it.
         /// </summary>
-        public static readonly RoutedEvent ArtistSelectionChangedEvent = EventManager.RegisterRoutedEvent("ArtistSelectionChangedEvent", RoutingStrategy.Direct, typeof(SelectionChangedEventHandler), typeof(ArtistViewUserControl));
+        public static readonly RoutedEvent ArtistSelectionChangedEvent = EventManager.RegisterRoutedEvent("ArtistSelectionChanged", RoutingStrategy.Direct, typeof(SelectionChangedEventHandler), typeof(ArtistViewUserControl));
         public event SelectionChangedEventHandler ArtistSelectionChanged
         {
             add { AddHandler(ArtistSelectionChangedEvent, value); }
@@ -142,7 +141,7 @@ namespace CytaRo.ArtistBrowser
         }
         private void RaiseGenreSelectionChangedEvent(IList addedItems, IList removedItems, object source)
         {
-            SelectionChangedEventArgs newEventArgs = new SelectionChangedEventArgs(GenreSelectionChangedEvent, addedItems, removedItems);
+            SelectionChangedEventArgs newEventArgs = new SelectionChangedEventArgs(GenreSelectionChangedEvent, removedItems, addedItems);
             newEventArgs.Source = source;
             RaiseEvent(newEventArgs);
         }
@@ -317,11 +316,7 @@ namespace CytaRo.ArtistBrowser
         }
         #endregion ItemsSource
         #region ItemTemplate
-        /// <summary>
-        /// Registered under the name "ItemTemplate" although the CLR wrapper is
-        /// ArtistViewItemTemplate. Bindings and styles must use the registered name.
-        /// </summary>
-        public static readonly DependencyProperty ArtistViewItemTemplateProperty = DependencyProperty.Register("ItemTemplate", typeof(DataTemplate), typeof(ArtistViewUserControl),                                                                                             
+        public static readonly DependencyProperty ArtistViewItemTemplateProperty = DependencyProperty.Register("ArtistViewItemTemplate", typeof(DataTemplate), typeof(ArtistViewUserControl),                                                                                             
                                                                                                       new UIPropertyMetadata(null, OnArtistViewItemTemplateChanged));
         public DataTemplate ArtistViewItemTemplate
         {
