@@ -10,6 +10,7 @@ using Xunit;
 
 namespace CytaRo.Tests
 {
+    [Collection("Search model")]
     public class SearchMusicTests
     {
         private readonly SearchMusicDataModel model;

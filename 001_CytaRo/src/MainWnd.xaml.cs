@@ -719,24 +719,21 @@ namespace CytaRo
             long before2 = saveTime2.Ticks;
             try
             {
-                // The old dictionary is removed from the window's resources, while the new one is
-                // added to the application's.
+                // The old dictionary is removed from the application's resources, where the new
+                // one is added.
                 if (null != rdSkinRelatedStyles)
                 {
-                    Resources.MergedDictionaries.Remove(rdSkinRelatedStyles);
+                    System.Windows.Application.Current.Resources.MergedDictionaries.Remove(rdSkinRelatedStyles);
                 }
                 string path = System.IO.Path.Combine(skin.GetTemplatePath(), @"styles");
                 path = System.IO.Path.Combine(path, skin.GetSkinName() + @".xaml");
                 rdSkinRelatedStyles = (System.Windows.ResourceDictionary)XamlReader.Load(XmlReader.Create(path));
-                // Clear drops every merged dictionary of the application, not only the earlier
-                // skin styles.
-                System.Windows.Application.Current.Resources.MergedDictionaries.Clear();
                 System.Windows.Application.Current.Resources.MergedDictionaries.Add(rdSkinRelatedStyles);
             }
             catch (Exception exp)
             {
-                // When the path or XAML fails to load, this happens before the assignment and
-                // before Clear, so the earlier styles stay in place. LoadSkin still returns true.
+                // When the path or XAML fails to load, this happens before the assignment, so the
+                // earlier styles stay in place. LoadSkin still returns true.
                 Logger.Instance().WriteLog(LogLevels.llError, "TEST load styles resource dictionary error: " + exp.Message);
                 MessageBox.Show(exp.Message, "TEST load styles resource dictionary error");
             }
@@ -1243,7 +1240,7 @@ namespace CytaRo
             // M11 and M22 are device pixels per unit, for example 1.5 at 144 DPI, giving a ratio
             // of 0.667. Scaling mainFrame by that makes one layout unit inside it equal to one
             // device pixel.
-            Matrix dpiTransformMatrix = PresentationSource.FromVisual(System.Windows.Application.Current.MainWindow).CompositionTarget.TransformToDevice;
+            Matrix dpiTransformMatrix = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
 
             dpiXRatioMain = 1.0 / dpiTransformMatrix.M11;
             dpiYRatioMain = 1.0 / dpiTransformMatrix.M22;
@@ -1257,6 +1254,8 @@ namespace CytaRo
 
             System.Windows.Application.Current.Resources.Add("dpiXRatio", dpiXRatioMain);
             System.Windows.Application.Current.Resources.Add("dpiYRatio", dpiYRatioMain);
+
+            System.Windows.Interop.HwndSource.FromHwnd(new System.Windows.Interop.WindowInteropHelper(this).Handle).AddHook(HwndSourceHookHandler);
         }
 
         private bool IsNetbook()

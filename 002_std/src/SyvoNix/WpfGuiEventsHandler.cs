@@ -35,13 +35,13 @@ namespace SyvoNix {
 			{
 				case EButtonId.EBI_PPQ:
 					this.isPPQVisible = !this.isPPQVisible;
-					this.syvoNix.TormeraWnd().ShowPPQDialog(this.isPPQVisible);
+					this.ShowPPQDialog();
 					break;
 				case EButtonId.EBI_SWITCH_SKIN:
 					this.syvoNix.ReloadSkin();
 					break;
 				case EButtonId.EBI_BUY_NOW:
-					BelsaTra.License.BuyNow.BuyNowInterface.ShowBuyNowDialog(new BelsaTra.License.BuyNow.BuyNowParams { RestrictedFeature = (int)BelsaTra.License.eTormeraFeatures.BuyButton });
+					this.ShowBuyNowDialog();
 					break;
 				case EButtonId.EBI_STOP_ALL:
 					this.syvoNix.StopAll();
@@ -80,6 +80,19 @@ namespace SyvoNix {
 		public virtual void InvokeHelper(string section)
 		{
 			this.syvoNix.InvokeHelp(section);
+		}
+
+		// The window calls are kept apart from the dispatch, so it runs where WPF is not loaded.
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void ShowPPQDialog()
+		{
+			this.syvoNix.TormeraWnd().ShowPPQDialog(this.isPPQVisible);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void ShowBuyNowDialog()
+		{
+			BelsaTra.License.BuyNow.BuyNowInterface.ShowBuyNowDialog(new BelsaTra.License.BuyNow.BuyNowParams { RestrictedFeature = (int)BelsaTra.License.eTormeraFeatures.BuyButton, HwndParent = (long)new System.Windows.Interop.WindowInteropHelper(this.syvoNix.TormeraWnd()).Handle });
 		}
 
 		public virtual bool IsStopAllEnabled
