@@ -10,6 +10,7 @@ using Xunit;
 
 namespace CytaRo.Tests
 {
+    [Collection("Program statics")]
     public unsafe class LicenceTests : IDisposable
     {
         private readonly IBuyNowCallbacks* callbacks;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace CytaRo.Tests
 {
-    [Collection("Search model")]
+    [Collection("Program statics")]
     public class SearchMusicTests
     {
         private readonly SearchMusicDataModel model;

@@ -12,10 +12,10 @@ using Xunit;
 namespace CytaRo.Tests
 {
     /// <summary>
-    /// The kernel's non-WPF parts as the start joins them. It shares the search model with the
-    /// search tests, so they do not run side by side.
+    /// The kernel's non-WPF parts as the start joins them. It shares the search model and the
+    /// buy-now settings with the search and licence tests, so they do not run side by side.
     /// </summary>
-    [Collection("Search model")]
+    [Collection("Program statics")]
     public class StartTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cytaro-start-" + Guid.NewGuid().ToString("N"));
@@ -108,7 +108,7 @@ namespace CytaRo.Tests
             kernel.podcasts.Engine.Update();
 
             AutoRip.IAutoRipDataModel recordings = kernel.ripper.GetDataModel();
-            recordings.CurrentSelectedServerID = 7;
+            recordings.CurrentSelectedServerID = 1;
             Assert.Equal(0, recordings.AddRecordingTimer(now.AddMinutes(1), now.AddMinutes(30)));
             now = now.AddMinutes(2);
             WaitFor(() => kernel.ripper.IsBusy);
