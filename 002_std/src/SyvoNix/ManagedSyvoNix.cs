@@ -135,6 +135,8 @@ namespace SyvoNix
             AppSettings settings = AppSettings.Load();
             skin = LoadSkin(settings.Skin);
             mainWnd.LoadSkin(skin, "common", "view_normal");
+            // No updater exists, so no update is ever known.
+            mainWnd.showUpdateButton(false);
             mainWnd.AddChildren(new TabButtons(this), new MainTabDlg(null, MainTabDlg.EType.eMainTab), null,
                 new MainTabDlg(null, MainTabDlg.EType.eStatusTab), null);
             mainWnd.AddDataModel(podcasts.DataModel);
