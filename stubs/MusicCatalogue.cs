@@ -60,6 +60,8 @@ namespace MusicServices
         public List<CatalogueAlbum> Albums { get; } = new List<CatalogueAlbum>();
         /// <summary>The user's music files ("Artist - Title.ext"), relative to the music folder.</summary>
         public List<string> CollectionFiles { get; } = new List<string>();
+        /// <summary>The plug-ins whose run meets a login or a captcha: name, needs login, needs captcha.</summary>
+        public List<Tuple<string, bool, bool>> PromptingPlugins { get; } = new List<Tuple<string, bool, bool>>();
 
         public static string DefaultPath
         {
@@ -123,6 +125,9 @@ namespace MusicServices
                 }
                 catalogue.Artists.Add(artist);
             }
+            foreach (XElement p in root.Elements("plugin"))
+                catalogue.PromptingPlugins.Add(Tuple.Create((string)p.Attribute("name"),
+                    (bool?)p.Attribute("login") ?? false, (bool?)p.Attribute("captcha") ?? false));
             XElement collection = root.Element("collection");
             if (collection != null)
                 foreach (XElement f in collection.Elements("file"))

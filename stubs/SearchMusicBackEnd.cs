@@ -2,7 +2,9 @@
 // program, reached through CProxyToSearchMusicNativeBusinessLogic and the CSMTrackItem hits it
 // hands out). It answers from the local MusicCatalogue: a search finds the sources whose artist
 // and raw title hold every word of the query; the metadata side lists an artist's albums with
-// their tracks. The native structs hold a GCHandle to the catalogue or hit.
+// their tracks. The native structs hold a GCHandle to the catalogue or hit. A search runs the
+// plug-ins its hits come from through the plug-in host, where one is set: a plug-in whose run meets
+// a login or a captcha waits for the user's answer, and its hits are dropped when it is cancelled.
 // CTrackNameParser stays an empty native struct: the title rules are TrackNameNormalizer's own.
 using System;
 using System.Collections.Generic;
@@ -23,6 +25,9 @@ public struct CSMTrackItem
 public struct CProxyToSearchMusicNativeBusinessLogic
 {
     private IntPtr catalogue;
+
+    /// <summary>The plug-in host the kernel joins to the back end; none, no plug-in is run.</summary>
+    internal static CPluginHost PluginHost;
 
     public static unsafe CProxyToSearchMusicNativeBusinessLogic* Create(MusicCatalogue catalogue)
     {
@@ -49,18 +54,22 @@ public struct CProxyToSearchMusicNativeBusinessLogic
     public unsafe CSMTrackItem*[] Search(string text)
     {
         List<string> words = new List<string>(text.ToLowerInvariant().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
-        List<IntPtr> hits = new List<IntPtr>();
+        List<CatalogueSource> found = new List<CatalogueSource>();
         foreach (CatalogueAlbum album in Catalogue.Albums)
             foreach (CatalogueTrack track in album.Tracks)
                 foreach (CatalogueSource source in track.Sources)
                 {
                     string haystack = (album.Artist + " " + source.RawTitle).ToLowerInvariant();
                     if (words.Count > 0 && words.TrueForAll(w => haystack.Contains(w)))
-                        hits.Add((IntPtr)NewTrackItem(source));
+                        found.Add(source);
                 }
-        CSMTrackItem*[] result = new CSMTrackItem*[hits.Count];
-        for (int i = 0; i < hits.Count; i++)
-            result[i] = (CSMTrackItem*)hits[i];
+        if (PluginHost != null)
+            foreach (Tuple<string, bool, bool> plugin in Catalogue.PromptingPlugins)
+                if (found.Exists(f => f.Plugin == plugin.Item1) && !PluginHost.RunPlugin(plugin.Item1, plugin.Item2, plugin.Item3))
+                    found.RemoveAll(f => f.Plugin == plugin.Item1);
+        CSMTrackItem*[] result = new CSMTrackItem*[found.Count];
+        for (int i = 0; i < found.Count; i++)
+            result[i] = NewTrackItem(found[i]);
         return result;
     }
 

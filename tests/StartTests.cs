@@ -78,10 +78,28 @@ namespace CytaRo.Tests
         }
 
         [Fact]
+        public void SearchPluginPromptWaitsForTheAnswer()
+        {
+            ISearchMusicDataModel search = kernel.searchMusic;
+            PluginsManager.IImpedimentQueueDataModel prompts = kernel.pluginsManager.getImpedimentQueueDataModel();
+            Assert.True(search.Search("abba money"));
+            WaitFor(() => prompts.impediments.Count == 1);
+            Assert.True(search.IsSearching);
+            Assert.IsAssignableFrom<PluginsManager.ICaptchaImpediment>(prompts.impediments[0]);
+
+            prompts.impediments[0].Processed(false);
+
+            WaitFor(() => !search.IsSearching);
+            Assert.Empty(prompts.impediments);
+            ITrack money = search.Albums.SelectMany(a => a.Tracks).Single();
+            Assert.Equal(new[] { false }, money.SearchResults.Select(r => r.IsVideo));
+        }
+
+        [Fact]
         public void LicenceChangeReachesTheComponents()
         {
             ISearchMusicDataModel search = kernel.searchMusic;
-            Assert.True(search.Search("abba money"));
+            Assert.True(search.Search("king kong"));
             WaitFor(() => !search.IsSearching);
             ISearchResult result = search.Albums.SelectMany(a => a.Tracks).SelectMany(t => t.SearchResults).First();
             string seen = null;

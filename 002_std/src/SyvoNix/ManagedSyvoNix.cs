@@ -54,6 +54,8 @@ namespace SyvoNix
             searchMusic = SearchMusic.SearchMusicTormeraComponent.Instance().DataModel;
             artistBrowser = Wishlist.WishlistTormeraComponent.Instance().ArtistBrowserDataModel;
             pluginsManager = new PluginsManager.PluginsManagerComponent();
+            // The search back end runs its source plug-ins through the plug-in host.
+            CProxyToSearchMusicNativeBusinessLogic.PluginHost = CPluginHost.FromDll(pluginsManager.getUnmanagedComponent());
             ripper = new RipperTormeraComponent(new RipperEngine(Path.Combine(AppContext.BaseDirectory, "RadioStations.xml"),
                 Path.Combine(dataFolder, "RecordingTimers.xml"), clock, TimeSpan.FromSeconds(1)));
             podcasts = new PodcastsTormeraComponent(dataFolder);
@@ -292,6 +294,7 @@ namespace SyvoNix
             shop.Dispose();
             ripper.Dispose();
             podcasts.Dispose();
+            CProxyToSearchMusicNativeBusinessLogic.PluginHost = null;
             pluginsManager.Dispose();
             guiHandler.Dispose();
         }
