@@ -1,7 +1,9 @@
 // Stand-in for the vendor's buy-now content server (the shop): a minimal HTTP server on 127.0.0.1, on a
 // port that is free at start. It answers BuyNowInterface's request with the XML BuyNowContent
 // parses: the products that are not yet licensed, computed from the request's parameters. It
-// never sends a licence key or a <custom> page, and nothing can be bought through it.
+// never sends a licence key or a <custom> page, and nothing can be bought through it. It is also the
+// program's proxy (Proxy), so a request for any other server, the activation server's among them,
+// stays on this machine and is refused.
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -35,6 +37,9 @@ namespace Stubs
             root = "http://127.0.0.1:" + ((IPEndPoint) listener.LocalEndpoint).Port;
             new Thread(Serve) { IsBackground = true, Name = "BuyNowShopServer" }.Start();
         }
+
+        /// <summary>The value for BuyNowInterface.Proxy.</summary>
+        public string ProxyUrl { get { return root; } }
 
         /// <summary>The value for BuyNowInterface.BuyNowBaseUrl.</summary>
         public string BuyNowBaseUrl { get { return root + "/buynow"; } }
@@ -79,6 +84,15 @@ namespace Stubs
             {
             }
             string target = requestLine.Length > 1 ? requestLine[1] : "/";
+            if (target.StartsWith(root + "/"))
+                target = target.Substring(root.Length);
+            else if (!target.StartsWith("/"))
+            {
+                // A proxied request for another server: refused.
+                byte[] refused = Encoding.ASCII.GetBytes("HTTP/1.1 403 Forbidden\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                stream.Write(refused, 0, refused.Length);
+                return;
+            }
             int q = target.IndexOf('?');
             string path = q < 0 ? target : target.Substring(0, q);
             NameValueCollection query = HttpUtility.ParseQueryString(q < 0 ? "" : target.Substring(q));

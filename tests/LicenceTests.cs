@@ -148,10 +148,14 @@ namespace CytaRo.Tests
         [Fact]
         public void FeatureActivation_DoesNotSucceed()
         {
-            BuyNowInterface.Proxy = "http://127.0.0.1:" + ClosedPort();
-            var buyNowParams = new BuyNowParams { RestrictedFeature = (int) eTormeraFeatures.CodecUseLicensedH264VideoEncoder };
+            // The shop stand-in is the program's proxy: the activation server's answer is a refusal.
+            using (var shop = new BuyNowShopServer())
+            {
+                BuyNowInterface.Proxy = shop.ProxyUrl;
+                var buyNowParams = new BuyNowParams { RestrictedFeature = (int) eTormeraFeatures.CodecUseLicensedH264VideoEncoder };
 
-            Assert.False(BuyNowInterface.ActivateFeature(buyNowParams, 1234));
+                Assert.False(BuyNowInterface.ActivateFeature(buyNowParams, 1234));
+            }
         }
     }
 }

@@ -120,8 +120,8 @@ namespace CytaRo.Tests
                 Run(pmc, "tube", false, true);
                 WaitUntil(() => changes > 0);
                 Assert.Equal(1, changes);
-                // Count, indexer and collection change all go through the context.
-                Assert.Equal(3, context.sends);
+                // The insert itself, with its notices, goes through the context.
+                Assert.Equal(1, context.sends);
             }
         }
 

@@ -46,6 +46,7 @@ namespace CytaRo
                 item => StatusFlags.HasAllFlags(((Episode)item).Status, StatusFlags.Downloaded));
             gpControl.DataContext = controls;
             gpControl.setPlayList(controls.Playlist);
+            controls.Playlist.PropertyChanged += (sender, e) => gpControl.UpdateButtonsStates();
         }
 
         public void SetDataModel(IPodcastsDataModel model)
@@ -60,6 +61,7 @@ namespace CytaRo
         private void listEpisodes_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             controls.Playlist.SetCurrentSelectedItem(listEpisodes.SelectedIndex);
+            gpControl.UpdateButtonsStates();
         }
 
         private void buttonDownload_Click(object sender, RoutedEventArgs e)

@@ -130,10 +130,12 @@ namespace CytaRo
         private void listResults_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             controls.Playlist.SetCurrentSelectedItem(listResults.SelectedIndex);
+            gpControl.UpdateButtonsStates();
         }
 
         private void playlist_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            gpControl.UpdateButtonsStates();
             if (e.PropertyName != "PlayingItem")
                 return;
             int playing = controls.Playlist.GetCurrentPlayingItem();

@@ -66,13 +66,15 @@ namespace SyvoNix
             // The shop's buy-now content comes from its stand-in on this machine.
             shop = new Stubs.BuyNowShopServer();
             BuyNowInterface.BuyNowBaseUrl = shop.BuyNowBaseUrl;
+            BuyNowInterface.Proxy = shop.ProxyUrl;
             BuyNowInterface.TormeraVersion = typeof(ManagedSyvoNix).Assembly.GetName().Version.ToString();
             BuyNowInterface.Language = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
             TormeraView view;
             if (!Enum.TryParse(AppSettings.Load().ActiveView, out view))
                 view = TormeraView.TormeraOne;
             buyNowCallbacks = IBuyNowCallbacks.Create(OnCheckLicense, OnRegisterLicense, OnChangeView);
-            buyNow = new BuyNowWrapper(buyNowCallbacks, view, view);
+            // The preferred view is the program's own; a view being tried is only the active one.
+            buyNow = new BuyNowWrapper(buyNowCallbacks, view, TormeraView.TormeraOne);
         }
 
         internal static LicenseError OnCheckLicense(string license)
@@ -300,7 +302,8 @@ namespace SyvoNix
         }
 
         /// <summary>
-        /// The tab strip's wrapper: the WPF tabs and a relayout on a click.
+        /// The tab strip's wrapper: the WPF tabs, and the radio tab (a native tab, whose recording
+        /// jobs open in their dialog); a click relayouts.
         /// </summary>
         private class TabButtons : ITabButtonsWrapper
         {
@@ -308,9 +311,14 @@ namespace SyvoNix
 
             public TabButtons(ManagedSyvoNix kernel) { this.kernel = kernel; }
 
-            public IList<TabTypes> Tabs { get { return new TabTypes[] { TabTypes.TT_SEARCH, TabTypes.TT_PODCASTS }; } }
+            public IList<TabTypes> Tabs { get { return new TabTypes[] { TabTypes.TT_SEARCH, TabTypes.TT_PODCASTS, TabTypes.RecordedArtists }; } }
 
-            public void OnTabClicked(TabTypes tab) { kernel.mainWnd.relayout(tab); }
+            public void OnTabClicked(TabTypes tab)
+            {
+                kernel.mainWnd.relayout(tab);
+                if (tab == TabTypes.RecordedArtists)
+                    kernel.mainWnd.OpenRipJobsDlg();
+            }
         }
 
         [STAThread]

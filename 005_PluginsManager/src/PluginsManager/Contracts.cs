@@ -1,7 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.ComponentModel;
 using System.Threading;
 
 namespace PluginsManager
@@ -33,7 +31,7 @@ namespace PluginsManager
 
     /// <summary>
     /// An observable collection that may be changed from any thread: after Init(), called on the UI
-    /// thread, its change notifications are raised on that thread.
+    /// thread, each change from another thread is made on that thread, with its notifications.
     /// </summary>
     public class MTObservableCollection<T> : ObservableCollection<T>
     {
@@ -44,20 +42,22 @@ namespace PluginsManager
             uiContext = SynchronizationContext.Current;
         }
 
-        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        private void OnUiThread(Action change)
         {
             if (uiContext == null || uiContext == SynchronizationContext.Current)
-                base.OnCollectionChanged(e);
+                change();
             else
-                uiContext.Send(delegate { base.OnCollectionChanged(e); }, null);
+                uiContext.Send(delegate { change(); }, null);
         }
 
-        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
-        {
-            if (uiContext == null || uiContext == SynchronizationContext.Current)
-                base.OnPropertyChanged(e);
-            else
-                uiContext.Send(delegate { base.OnPropertyChanged(e); }, null);
-        }
+        protected override void InsertItem(int index, T item) { OnUiThread(() => base.InsertItem(index, item)); }
+
+        protected override void RemoveItem(int index) { OnUiThread(() => base.RemoveItem(index)); }
+
+        protected override void SetItem(int index, T item) { OnUiThread(() => base.SetItem(index, item)); }
+
+        protected override void MoveItem(int oldIndex, int newIndex) { OnUiThread(() => base.MoveItem(oldIndex, newIndex)); }
+
+        protected override void ClearItems() { OnUiThread(() => base.ClearItems()); }
     }
 }
