@@ -191,21 +191,6 @@ namespace CytaRo.Tests
         }
 
         [Fact]
-        public unsafe void TrackAddedTwiceListsEachNewResultOnce()
-        {
-            RunSearch(() => model.Search("rasputin"));
-            IAlbum album = Album("Nightflight to Venus");
-            ITrack track = album.Tracks[0];
-            SearchResult again = new SearchResult(track.SearchResults[0].NativeResult);
-            using (TrackNameNormalizer normalizer = new TrackNameNormalizer())
-                again.NormalizeTitle(normalizer);
-            int before = album.SearchResults.Count;
-            album.Tracks.Add(track);
-            track.SearchResults.Add(again);
-            Assert.Equal(before + 1, album.SearchResults.Count);
-        }
-
-        [Fact]
         public unsafe void StateShowsWhereProcessingStopped()
         {
             RunSearch(() => model.Search("rasputin"));

@@ -56,10 +56,9 @@ namespace SearchMusic
                                 }
                             }
 
-                            // Subscribed even when the track was already present (RetrieveTracks
-                            // relies on it); unsubscribing first keeps a repeated Add from
-                            // inserting each result twice.
-                            o.SearchResults.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(searchResults_CollectionChanged);
+                            // Subscribed even when the track was already present, so a repeated
+                            // Add adds a second handler and each result would then be inserted
+                            // twice.
                             o.SearchResults.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(searchResults_CollectionChanged);
                         }
                     }

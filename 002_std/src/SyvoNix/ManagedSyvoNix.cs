@@ -150,8 +150,9 @@ namespace SyvoNix
             mainWnd.AddDataModel((IAutoRipDataModel)ripper.GetDataModel());
             mainWnd.AddDataModel(pluginsManager.getImpedimentQueueDataModel());
             mainWnd.AddDataModel(encodingProfiles);
-            artistBrowser.SearchForArtist = mainWnd.searchForArtist;
-            artistBrowser.SearchForTracks = mainWnd.searchForTracks;
+            // A search from the browser shows on the search tab.
+            artistBrowser.SearchForArtist = artist => { mainWnd.relayout(TabTypes.TT_SEARCH); mainWnd.searchForArtist(artist); };
+            artistBrowser.SearchForTracks = tracks => { mainWnd.relayout(TabTypes.TT_SEARCH); mainWnd.searchForTracks(tracks); };
 
             mainWnd.OnMainWndLoaded(SavedVisibilityState(settings), settings.PPQHeight, settings.IsPPQVisible);
             if (settings.IsMOVisible)
@@ -327,6 +328,8 @@ namespace SyvoNix
             if (SignalRunningInstance())
                 return;
             Application app = new Application();
+            // The artist browser only hides on close: the program ends with the main window.
+            app.ShutdownMode = ShutdownMode.OnMainWindowClose;
             Warning9Removal.RemoveWarning9();
             ManagedSyvoNix kernel = null;
             app.Startup += delegate
