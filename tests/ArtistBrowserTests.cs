@@ -185,12 +185,13 @@ namespace CytaRo.Tests
         }
 
         [Fact]
-        public void TheFuzzyComparerIgnoresCasePunctuationAndALeadingThe()
+        public void TheFuzzyComparerIgnoresCasePunctuationDiacriticsAndALeadingThe()
         {
             FuzzyStringComparer fuzzy = model.FuzzyComparer;
             Assert.Equal(0, fuzzy.Compare("The Carpenters", "carpenters"));
             Assert.Equal(0, fuzzy.Compare("Boney M.", "boney m"));
             Assert.Equal(0, fuzzy.Compare("AC/DC", "acdc"));
+            Assert.Equal(0, fuzzy.Compare("Motörhead", "MOTORHEAD"));
             Assert.NotEqual(0, fuzzy.Compare("Theme", "me"));
             Assert.NotEqual(0, fuzzy.Compare("ABBA", "Bee Gees"));
         }

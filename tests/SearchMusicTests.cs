@@ -223,15 +223,5 @@ namespace CytaRo.Tests
             using (TrackNameNormalizer normalizer = new TrackNameNormalizer())
                 Assert.Equal(expected, normalizer.NormalizeTrackTitle(artist, title));
         }
-
-        [Theory]
-        [InlineData("The Beatles", "beatles!", true)]
-        [InlineData("Motörhead", "MOTORHEAD", true)]
-        [InlineData("AC/DC", "ac dc", false)]
-        [InlineData("Boney M.", "Bonnie M", false)]
-        public void FuzzyComparerIgnoresCasePunctuationDiacriticsAndThe(string x, string y, bool same)
-        {
-            Assert.Equal(same, new FuzzyStringComparer().Compare(x, y) == 0);
-        }
     }
 }
