@@ -7,7 +7,8 @@ namespace CytaRo
 {
     /// <summary>
     /// Hosts a dialog of the native program. The native dialogs are absent, so it shows an empty
-    /// placeholder; a wrapper that carries tab buttons (ITabButtonsWrapper) gets one button per tab.
+    /// placeholder; a wrapper that carries tab buttons (ITabButtonsWrapper) gets one button per tab,
+    /// one that carries a button (IButtonWrapper) gets that button.
     /// </summary>
     public class MFCTabDlg : Border, IDisposable
     {
@@ -16,6 +17,16 @@ namespace CytaRo
         public MFCTabDlg(IUnmanagedDialogWrapper dialog)
         {
             this.dialog = dialog;
+            IButtonWrapper button = dialog as IButtonWrapper;
+            if (button != null)
+            {
+                Button b = new Button();
+                b.Content = button.Caption;
+                b.HorizontalAlignment = HorizontalAlignment.Right;
+                b.VerticalAlignment = VerticalAlignment.Top;
+                b.Click += delegate { button.OnClicked(); };
+                Child = b;
+            }
             ITabButtonsWrapper buttons = dialog as ITabButtonsWrapper;
             if (buttons == null)
                 return;
@@ -46,6 +57,15 @@ namespace CytaRo
     {
         System.Collections.Generic.IList<TabTypes> Tabs { get; }
         void OnTabClicked(TabTypes tab);
+    }
+
+    /// <summary>
+    /// A native dialog's wrapper whose placeholder keeps the dialog's one control, a button.
+    /// </summary>
+    public interface IButtonWrapper : IUnmanagedDialogWrapper
+    {
+        string Caption { get; }
+        void OnClicked();
     }
 
     /// <summary>

@@ -14,6 +14,7 @@ namespace CytaRo.UserConfirmationDialogs
         public AppExitOrMinimizeDlg(string title)
         {
             InitializeComponent();
+            Owner = Application.Current.MainWindow;
             Title = title;
         }
 

@@ -141,7 +141,7 @@ namespace SyvoNix
             mainWnd.LoadSkin(skin, "common", "view_normal");
             // No updater exists, so no update is ever known.
             mainWnd.showUpdateButton(false);
-            mainWnd.AddChildren(new TabButtons(this), new MainTabDlg(null, MainTabDlg.EType.eMainTab), null,
+            mainWnd.AddChildren(new TabButtons(this), new MainTabDlg(null, MainTabDlg.EType.eMainTab), new HidePPQButton(this),
                 new MainTabDlg(null, MainTabDlg.EType.eStatusTab), null);
             mainWnd.AddDataModel(podcasts.DataModel);
             mainWnd.AddDataModel(searchMusic);
@@ -187,6 +187,8 @@ namespace SyvoNix
 
         private static CSkin LoadSkin(string name)
         {
+            if (!Directory.Exists(Path.Combine(AppContext.BaseDirectory, "Skins", name)))
+                name = "Default";
             return new CSkin(Path.Combine(AppContext.BaseDirectory, "Skins", name), name);
         }
 
@@ -280,8 +282,16 @@ namespace SyvoNix
         /// </summary>
         public void InvokeHelp(string section)
         {
-            string page = new Uri(Path.Combine(AppContext.BaseDirectory, "Help", "index.html")).AbsoluteUri + "#" + section;
-            Process.Start(new ProcessStartInfo(page) { UseShellExecute = true });
+            string page = Path.Combine(AppContext.BaseDirectory, "Help", "index.html");
+            try
+            {
+                Process.Start(new ProcessStartInfo(new Uri(page).AbsoluteUri + "#" + section) { UseShellExecute = true });
+            }
+            catch (Win32Exception)
+            {
+                // The shell takes no section: the page opens at its top.
+                Process.Start(new ProcessStartInfo(page) { UseShellExecute = true });
+            }
         }
 
         public void StopAll()
@@ -320,6 +330,20 @@ namespace SyvoNix
                 if (tab == TabTypes.RecordedArtists)
                     kernel.mainWnd.OpenRipJobsDlg();
             }
+        }
+
+        /// <summary>
+        /// The post-processing band's wrapper: its fold button hides the band again.
+        /// </summary>
+        private class HidePPQButton : IButtonWrapper
+        {
+            private readonly ManagedSyvoNix kernel;
+
+            public HidePPQButton(ManagedSyvoNix kernel) { this.kernel = kernel; }
+
+            public string Caption { get { return "Hide queue"; } }
+
+            public void OnClicked() { kernel.guiHandler.OnButtonClicked(EButtonId.EBI_PPQ, 0, 0); }
         }
 
         [STAThread]
