@@ -17,7 +17,7 @@ namespace AutoRip
     public class RipperEngine : IDisposable
     {
         // The server stop codes this stand-in ends a job with (the code does not say which ones
-        // the native ripper used); ToRipJobStopCode maps them to job stop codes 2, 1 and 5.
+        // the native ripper used); Module1.ToRipJobStopCode (003_part) maps them to job stop codes 2, 1 and 5.
         internal const int ServerStopEndTimeReached = 9;
         internal const int ServerStopByUser = 11;
         internal const int ServerStopStationUnknown = 17;
@@ -214,22 +214,6 @@ namespace AutoRip
             return end - start > maxRecordingLength ? CodeRangeTooLong : 0;
         }
 
-        // The table of Module1.ToRipJobStopCode (003_part).
-        internal static int ToRipJobStopCode(int serverStopCode)
-        {
-            switch (serverStopCode)
-            {
-                case 9: return 2;
-                case 11: return 1;
-                case 17: return 5;
-                case 21:
-                case 22: return 3;
-                case 25: return 4;
-                case 26: return 6;
-                default: return 8;
-            }
-        }
-
         private void StartServerRecording(RipJobData job)
         {
             if (!stations.ContainsKey(job.stationId))
@@ -251,7 +235,7 @@ namespace AutoRip
         {
             if (!job.TryEndRecording())
                 return;
-            job.stopCode = ToRipJobStopCode(serverStopCode);
+            job.stopCode = (int)Module1.ToRipJobStopCode((eServerStopCode)serverStopCode);
             job.stopTime = now;
             Save();
             Notify(job, MsgFinished, 0);
