@@ -182,6 +182,13 @@ namespace SyvoNix
             settings.Left = mainWnd.Left;
             settings.Top = mainWnd.Top;
             settings.Height = mainWnd.Height;
+            if (mainWnd.m_bFullScreen)
+            {
+                // In full screen the window kept is the one leaving full screen restores.
+                settings.Left = mainWnd.m_rectWindowRectBeforeFull.X;
+                settings.Top = mainWnd.m_rectWindowRectBeforeFull.Y;
+                settings.Height = mainWnd.m_rectWindowRectBeforeFull.Height;
+            }
             settings.Save();
         }
 
