@@ -43,6 +43,9 @@ namespace CytaRo.Tests
 
             model.RetrieveProposals("R", 2);
             Assert.Equal(new[] { "Roxette", "Rasputin" }, model.ProposalList.Select(p => p.IsArtist ? p.Artist : p.Title));
+            // picking a proposal writes the artist, or the title the browser then filters by
+            Assert.Equal(0, model.FuzzyComparer.Compare(model.ProposalList[1].Title, ((BelsaTra.RSControls.SearchProposalInterface)model.ProposalList[1]).SearchText));
+            Assert.Equal("Roxette", ((BelsaTra.RSControls.SearchProposalInterface)model.ProposalList[0]).SearchText);
 
             model.RetrieveProposals("", 10);
             Assert.Empty(model.ProposalList);
@@ -166,6 +169,9 @@ namespace CytaRo.Tests
             Assert.False(abba.IsWished || model.AlbumList[1].IsWished);
             Assert.True(waterloo.IsWished);
             Assert.Equal(0, listener.Calls);
+            // the "all" album is never wished
+            model.TriggerWishes(new ArrayList { model.AlbumList[0] });
+            Assert.False(model.AlbumList[0].IsWished || new WishlistStore(wishlistPath).Contains(WishlistStore.Album, "ABBA", "all"));
             reloaded.Add(WishlistStore.Album, "ABBA", "Arrival");
             Assert.Equal(1, listener.Calls);
         }

@@ -111,6 +111,12 @@ namespace BelsaTra.RSControls
 		}
 	}
 
+	/// <summary>A proposal whose text for the field differs from how it is listed (its ToString).</summary>
+	public interface SearchProposalInterface
+	{
+		string SearchText { get; }
+	}
+
 	/// <summary>
 	/// Text field with a drop-down of proposals: raises NeedProposals while the user types (the
 	/// handler fills ItemsSource) and SelectionDone when a proposal is picked or Enter is pressed.
@@ -222,7 +228,8 @@ namespace BelsaTra.RSControls
 			if (proposals.SelectedItem != null)
 			{
 				settingText = true;
-				Text = proposals.SelectedItem.ToString();
+				SearchProposalInterface proposal = proposals.SelectedItem as SearchProposalInterface;
+				Text = proposal != null ? proposal.SearchText : proposals.SelectedItem.ToString();
 				settingText = false;
 				infoText.TextBoxControl.CaretIndex = Text.Length;
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using BelsaTra.RSControls;
 using Wishlist;
 
 namespace BelsaTra.ArtistBrowser
@@ -133,7 +134,7 @@ namespace BelsaTra.ArtistBrowser
         }
     }
 
-    public sealed class SearchProposalItem : SearchProposalItemInterface
+    public sealed class SearchProposalItem : SearchProposalItemInterface, SearchProposalInterface
     {
         public SearchProposalItem(bool isArtist, string artist, string title)
         {
@@ -145,6 +146,12 @@ namespace BelsaTra.ArtistBrowser
         public bool IsArtist { get; private set; }
         public string Artist { get; private set; }
         public string Title { get; private set; }
+
+        /// <summary>What picking it writes into the field: the artist, or the title for a title.</summary>
+        public string SearchText
+        {
+            get { return IsArtist ? Artist : Title; }
+        }
 
         /// <summary>The artist, or "title (artist)" for a title.</summary>
         public override string ToString()

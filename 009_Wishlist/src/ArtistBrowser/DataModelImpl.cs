@@ -121,7 +121,7 @@ namespace BelsaTra.ArtistBrowser
         {
             List<ArtistBrowserItem> wishes = new List<ArtistBrowserItem>();
             foreach (object item in items)
-                if (item is ArtistBrowserItem)
+                if (item is ArtistBrowserItem && !(item is AlbumItemInterface && ((AlbumItemInterface)item).Album == "all"))
                     wishes.Add((ArtistBrowserItem)item);
             bool add = wishes.Exists(w => !w.IsWished);
             foreach (ArtistBrowserItem wish in wishes)

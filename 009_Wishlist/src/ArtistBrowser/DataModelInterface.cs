@@ -100,7 +100,7 @@ namespace BelsaTra.ArtistBrowser
 
         void TriggerArtistWish(string artist);
         void TriggerTrackWish(string artist, string title);
-        /// <summary>Adds all items to the wishlist if one is not wished, else removes them all.</summary>
+        /// <summary>Adds all items to the wishlist if one is not wished, else removes them all; the "all" album is passed over.</summary>
         void TriggerWishes(IList items);
         /// <summary>Hands an artist or a track to the program's search; anything else does nothing.</summary>
         void TriggerSearch(object item);
