@@ -82,6 +82,12 @@ namespace CytaRo.Tests
             model.selectProfile(true, All(model.getAudioProfiles()).First(p => p.Name == "MP3 256"));
             Assert.Equal(count + 1, model.MetaProfilesList.Count);
 
+            // a name of only spaces is refused: the temp quality stays unsaved
+            nameAnswer = "   ";
+            model.saveCurrentTempMetaProfile(true);
+            Assert.True(model.IsTempMetaProfileSelected);
+            Assert.Equal(count + 1, model.MetaProfilesList.Count);
+
             saveAnswer = true;
             nameAnswer = "Mine";
             model.promptUserToSaveCurrentTempMetaProfileIfNeeded();
@@ -130,6 +136,9 @@ namespace CytaRo.Tests
             nameAnswer = "High";
             model.renameUserDefinedMetaProfile(archive);
             Assert.Equal("High 2", model.SelectedMetaProfile.Name);
+            nameAnswer = "   ";
+            model.renameUserDefinedMetaProfile(model.SelectedMetaProfile);
+            Assert.Equal("High 2", model.SelectedMetaProfile.Name);
             model.renameUserDefinedMetaProfile(Meta(model, "Small"));
             model.deleteUserDefinedMetaProfile(Meta(model, "Small"));
             Assert.NotNull(Meta(model, "Small"));
@@ -158,13 +167,28 @@ namespace CytaRo.Tests
             Assert.Equal("MP3 192 kbit/s 2", model.getAudioProfiles().Last().Profiles.Single().Name);
             Assert.Equal("MP3 192 kbit/s 2", model.SelectedVideoProfile);
 
+            // a name of only spaces is refused: no profile is made, the choice stays
+            int profiles = All(model.getAudioProfiles()).Count();
+            nameAnswer = "   ";
+            model.createNewCustomProfile(true, false, "MP3 192");
+            Assert.Equal(profiles, All(model.getAudioProfiles()).Count());
+            Assert.Equal("My MP3", model.SelectedAudioProfile);
+
             nameAnswer = "Voice";
             model.editProfile(true, false, "My MP3");
             Assert.Equal("Voice", All(model.getAudioProfiles()).First(p => p.Name == "My MP3").Description);
             model.editProfile(true, false, "MP3 192");
             Assert.Equal("MP3 192 kbit/s", All(model.getAudioProfiles()).First(p => p.Name == "MP3 192").Description);
 
+            // deleting the chosen profiles: their slots fall back to an existing profile, and say so
+            List<string> changes = Changes(model);
             model.deleteProfile(true, "My MP3");
+            Assert.Equal("MP3 192 kbit/s", model.SelectedAudioProfile);
+            Assert.Contains("SelectedAudioProfile", changes);
+            model.deleteProfile(true, "MP3 192 kbit/s 2");
+            Assert.Equal("MP3 192 kbit/s", model.SelectedVideoProfile);
+            Assert.Contains("SelectedVideoProfile", changes);
+            Assert.Equal("MP3 192 kbit/s", Create().SelectedAudioProfile);
             model.deleteProfile(true, "MP3 128");
             Assert.DoesNotContain(All(model.getAudioProfiles()), p => p.Name == "My MP3");
             Assert.Contains(All(model.getAudioProfiles()), p => p.Name == "MP3 128");

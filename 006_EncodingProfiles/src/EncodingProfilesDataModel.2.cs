@@ -114,7 +114,7 @@ namespace EncodingProfiles
             string name = UniqueName(NewMetaProfileName, IsMetaProfileNameTaken);
             if (askForName)
                 name = Store.askName(name);
-            if (!string.IsNullOrEmpty(name))
+            if (!string.IsNullOrWhiteSpace(name))
                 ReplaceMetaProfile(tempMetaProfile, UniqueName(name.Trim(), IsMetaProfileNameTaken));
         }
 
@@ -127,7 +127,7 @@ namespace EncodingProfiles
                 return;
 
             string name = Store.askName(profile.Name);
-            if (!string.IsNullOrEmpty(name) && name.Trim() != profile.Name)
+            if (!string.IsNullOrWhiteSpace(name) && name.Trim() != profile.Name)
                 ReplaceMetaProfile(profile, UniqueName(name.Trim(), IsMetaProfileNameTaken));
         }
 
@@ -202,7 +202,7 @@ namespace EncodingProfiles
         {
             XmlElement baseProfile = (null != baseName) ? Store.FindProfile(isAudio, "name", baseName) : null;
             string name = Store.askName((null != baseProfile) ? baseProfile.GetAttribute("friendly") : NewProfileName);
-            if (string.IsNullOrEmpty(name))
+            if (string.IsNullOrWhiteSpace(name))
                 return;
 
             name = UniqueName(name.Trim(), n => null != Store.FindProfile(isAudio, "name", n) || null != Store.FindProfile(isAudio, "friendly", n));
@@ -238,6 +238,12 @@ namespace EncodingProfiles
             if (null == profile || "1" == profile.GetAttribute("readOnly"))
                 return;
 
+            // a slot holding it first gets the fallback quality's profile of its kind, as deleteUserDefinedMetaProfile does for a quality
+            Func<IProfile> fallback = () => isAudio ? audioProfiles[fallbackMetaProfile.AudioProfileName] : videoProfiles[fallbackMetaProfile.VideoProfileName];
+            if (isAudio && Store.Get("audio") == name)
+                selectProfile(true, fallback());
+            if (Store.Get("video") == name && (!isAudio || !videoProfiles.ContainsKey(name)))
+                selectProfile(false, fallback());
             profile.ParentNode.RemoveChild(profile);
             Store.Save();
             ReloadProfiles(isAudio);
