@@ -64,6 +64,14 @@ namespace AutoRip
             }
         }
 
+        /// <summary>
+        /// The stations' names by id, in the order of the stations file.
+        /// </summary>
+        public IDictionary<int, string> GetStations()
+        {
+            return stations.ToDictionary(s => s.Key, s => s.Value[0]);
+        }
+
         public void SetRecordingTimerNotifier(Action<RipJobData, int, int> notifier)
         {
             this.notifier = notifier;

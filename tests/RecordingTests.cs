@@ -19,7 +19,8 @@ namespace CytaRo.Tests
         {
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "stations.xml"),
-                "<Stations><Station id=\"7\" name=\"Jazz\" url=\"http://radio.example.org/jazz\" /></Stations>");
+                "<Stations><Station id=\"7\" name=\"Jazz\" url=\"http://radio.example.org/jazz\" />"
+                + "<Station id=\"5\" name=\"News\" url=\"http://radio.example.org/news\" /></Stations>");
             component = Start();
         }
 
@@ -66,6 +67,12 @@ namespace CytaRo.Tests
             Assert.Equal(new[] { now.AddMinutes(90), now.AddMinutes(10), now.AddMinutes(30) }, Model.RecordingTimers.Select(t => t.StartDate));
             Assert.Equal(now.AddMinutes(120), Model.RecordingTimers[0].EndDate);
             Assert.All(Model.RecordingTimers, t => Assert.Equal(0, t.Status));
+        }
+
+        [Fact]
+        public void ModelListsTheStationsOfTheStationsFile()
+        {
+            Assert.Equal(new Dictionary<int, string> { { 7, "Jazz" }, { 5, "News" } }, Model.Stations);
         }
 
         [Fact]

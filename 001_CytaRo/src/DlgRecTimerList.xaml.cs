@@ -22,24 +22,24 @@ namespace CytaRo
             listJobs.ItemsSource = view;
 
             DateTime start = DateTime.Today.AddHours(DateTime.Now.Hour + 1);
-            textStation.Text = autoRipData.CurrentSelectedServerID.ToString(CultureInfo.CurrentCulture);
+            comboStation.ItemsSource = autoRipData.Stations;
+            comboStation.SelectedValue = autoRipData.CurrentSelectedServerID;
             textStart.Text = start.ToString("g", CultureInfo.CurrentCulture);
             textEnd.Text = start.AddHours(1).ToString("g", CultureInfo.CurrentCulture);
         }
 
         private void buttonAdd_Click(object sender, RoutedEventArgs e)
         {
-            int stationId;
             DateTime start, end;
-            if (!int.TryParse(textStation.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out stationId)
+            if (comboStation.SelectedValue == null
                 || !DateTime.TryParse(textStart.Text, CultureInfo.CurrentCulture, DateTimeStyles.None, out start)
                 || !DateTime.TryParse(textEnd.Text, CultureInfo.CurrentCulture, DateTimeStyles.None, out end))
             {
-                MessageBox.Show(this, "Enter a station number and the start and end as date and time.", Title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(this, "Choose a station and enter the start and end as date and time.", Title, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
-            autoRipData.CurrentSelectedServerID = stationId;
+            autoRipData.CurrentSelectedServerID = (int)comboStation.SelectedValue;
             int code = autoRipData.AddRecordingTimer(start, end);
             if (code != 0)
                 MessageBox.Show(this, RefusalText(code), Title, MessageBoxButton.OK, MessageBoxImage.Warning);

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -46,7 +47,7 @@ namespace CytaRo
                 item => StatusFlags.HasAllFlags(((Episode)item).Status, StatusFlags.Downloaded));
             gpControl.DataContext = controls;
             gpControl.setPlayList(controls.Playlist);
-            controls.Playlist.PropertyChanged += (sender, e) => gpControl.UpdateButtonsStates();
+            controls.Playlist.PropertyChanged += playlist_PropertyChanged;
         }
 
         public void SetDataModel(IPodcastsDataModel model)
@@ -62,6 +63,19 @@ namespace CytaRo
         {
             controls.Playlist.SetCurrentSelectedItem(listEpisodes.SelectedIndex);
             gpControl.UpdateButtonsStates();
+        }
+
+        /// <summary>
+        /// The episode the player moves to (Next, Previous) becomes the list's selection.
+        /// </summary>
+        private void playlist_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            gpControl.UpdateButtonsStates();
+            if (e.PropertyName != "PlayingItem")
+                return;
+            int playing = controls.Playlist.GetCurrentPlayingItem();
+            if (playing >= 0)
+                listEpisodes.SelectedIndex = playing;
         }
 
         private void buttonDownload_Click(object sender, RoutedEventArgs e)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -23,6 +24,8 @@ namespace AutoRip
         }
 
         public int CurrentSelectedServerID { get; set; }
+
+        public IDictionary<int, string> Stations => Ripper.GetStations();
 
         public ObservableCollection<IRecordingTimer> RecordingTimers => recordingTimers;
 

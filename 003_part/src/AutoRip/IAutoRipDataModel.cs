@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace AutoRip
@@ -12,6 +13,11 @@ namespace AutoRip
         /// The station new jobs are added for.
         /// </summary>
         int CurrentSelectedServerID { get; set; }
+
+        /// <summary>
+        /// The ripper's stations: their names by id.
+        /// </summary>
+        IDictionary<int, string> Stations { get; }
 
         /// <summary>
         /// The jobs; changed on the thread that created the model.
