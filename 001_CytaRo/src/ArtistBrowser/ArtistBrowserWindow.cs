@@ -95,6 +95,8 @@ namespace CytaRo.ArtistBrowser {
             DataModelInterface artistBrowserDataModelInterface = this.DataContext as DataModelInterface;
             artistBrowserDataModelInterface.RetrieveProposals(control.Text, control.MaxProposalCount);
             control.ItemsSource = artistBrowserDataModelInterface.ProposalList;
+            // the text was edited, so an earlier picked proposal no longer stands for it
+            proposedWishCandidate = null;
 
             buttonWish.IsEnabled = !string.IsNullOrEmpty(control.Text);
         }
@@ -267,8 +269,8 @@ namespace CytaRo.ArtistBrowser {
 
             // explicitly an artist to wish...
             if (focusedElement == tb.TextBoxControl || proposalWish) {
-                // proposedWishCandidate is only set by a completed proposal selection; without
-                // one, the raw text is wished as an artist name.
+                // proposedWishCandidate is only set by a completed proposal selection and cleared
+                // when the text is edited; without one, the raw text is wished as an artist name.
                 if (proposedWishCandidate != null) {
                     if (proposedWishCandidate.IsArtist) {
                         // by an artist --> have all his tracks wished
