@@ -98,11 +98,10 @@ namespace CytaRo
 			// An empty or null profile set leaves the popup closed.
 			if (profileCategories != null && profileCategories.Count != 0)
 			{
-				// The items aren't really "Selected"
-				trvListOfCategories.SelectionChanged += delegate(object sender, SelectionChangedEventArgs e)
-				{
-					trvListOfCategories.UnselectAll();
-				};
+				// The items aren't really "Selected"; removed first, the handler is attached once
+				// however often the menu is opened.
+				trvListOfCategories.SelectionChanged -= trvListOfCategories_SelectionChanged;
+				trvListOfCategories.SelectionChanged += trvListOfCategories_SelectionChanged;
 
 				// Get default background
 				GetDefaultBackgroundOfItems(lsbListOfProfiles.ItemContainerStyle);
@@ -199,6 +198,11 @@ namespace CytaRo
 				localSkin.MakeScrollViewer(scrollCategories, sdfName, cmpName, "dlg_advanced_profiles", null);
 			if (scrollProfiles != null)
 				localSkin.MakeScrollViewer(scrollProfiles, sdfName, cmpName, "dlg_advanced_profiles", null);
+		}
+
+		private void trvListOfCategories_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			trvListOfCategories.UnselectAll();
 		}
 
 		private void GetBackgroundBrushesOfItems()
@@ -538,8 +542,11 @@ namespace CytaRo
 				cMenu.PlacementTarget = toggle;
 				cMenu.Placement = PlacementMode.Right;
 				cMenu.IsOpen = true;
-				cMenu.Closed += delegate(object s, RoutedEventArgs se)
+				// The handler removes itself when it runs, so one check adds one handler.
+				RoutedEventHandler onClosed = null;
+				onClosed = delegate(object s, RoutedEventArgs se)
 				{
+					cMenu.Closed -= onClosed;
 					// Uncheck the item
 					if (itemChecked != null && toggle.Equals(itemChecked))
 					{
@@ -555,6 +562,7 @@ namespace CytaRo
 						toggle.Visibility = Visibility.Hidden;
 					}
 				};
+				cMenu.Closed += onClosed;
 
 				// Only one toggle stays checked. The previous one is unchecked, and itemChecked
 				// then points to this toggle.
@@ -730,8 +738,11 @@ namespace CytaRo
 					displayedButton = toggle;
 				}
 
-				cMenu.Closed += delegate(object s, RoutedEventArgs se)
+				// The handler removes itself when it runs, so one check adds one handler.
+				RoutedEventHandler onClosed = null;
+				onClosed = delegate(object s, RoutedEventArgs se)
 				{
+					cMenu.Closed -= onClosed;
 					// Uncheck the item
 					if (itemChecked != null && toggle.Equals(itemChecked))
 					{
@@ -747,6 +758,7 @@ namespace CytaRo
 						toggle.Visibility = Visibility.Hidden;
 					}
 				};
+				cMenu.Closed += onClosed;
 
 				if (itemChecked != null && !toggle.Equals(itemChecked))
 					itemChecked.IsChecked = false;

@@ -727,7 +727,10 @@ namespace CytaRo
                 }
                 string path = System.IO.Path.Combine(skin.GetTemplatePath(), @"styles");
                 path = System.IO.Path.Combine(path, skin.GetSkinName() + @".xaml");
-                rdSkinRelatedStyles = (System.Windows.ResourceDictionary)XamlReader.Load(XmlReader.Create(path));
+                using (XmlReader styleReader = XmlReader.Create(path))
+                {
+                    rdSkinRelatedStyles = (System.Windows.ResourceDictionary)XamlReader.Load(styleReader);
+                }
                 System.Windows.Application.Current.Resources.MergedDictionaries.Add(rdSkinRelatedStyles);
             }
             catch (Exception exp)

@@ -128,12 +128,15 @@ namespace CytaRo
 			contexMenu.Placement = PlacementMode.Right;
 
 			contexMenu.IsOpen = true;
-			// A new Closed handler is attached every time a toggle is checked, so handlers pile up
-			// on the shared menu.
-			contexMenu.Closed += delegate(object sender2, RoutedEventArgs e2)
+			// The Closed handler removes itself when it runs, so handlers don't pile up on the
+			// shared menu.
+			RoutedEventHandler onClosed = null;
+			onClosed = delegate(object sender2, RoutedEventArgs e2)
 			{
+				contexMenu.Closed -= onClosed;
 				tb.IsChecked = false;
 			};
+			contexMenu.Closed += onClosed;
 		}
 
 		private void MenuItem_Click_Rename(object sender, RoutedEventArgs e)
