@@ -915,11 +915,14 @@ internal partial class Module1
   {
     if (0 != (nint)pElem)
     {
-      // Unlike the other overloads, the text pointer is not null-checked before atof. Text that
-      // does not parse becomes 0.0, and the status is forced to 0 in every case.
+      // A missing element or missing text leaves the date unchanged. Text that does not parse
+      // becomes 0.0, and the status is then forced to 0.
       sbyte* ptr = GetElementText(pElem);
-      *(double*)date = atof(ptr);
-      *(int*)((nint)date + 8) = 0;
+      if (ptr != null)
+      {
+        *(double*)date = atof(ptr);
+        *(int*)((nint)date + 8) = 0;
+      }
     }
   }
 
