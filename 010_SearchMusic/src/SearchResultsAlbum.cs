@@ -238,12 +238,12 @@ namespace SearchMusic
         }
 
         /// <summary>
-        /// Starts only when there are no tracks yet. The album itself is passed as the worker
-        /// argument, and the worker's result must be a SearchResultsTrack array.
+        /// Starts only when there are no tracks yet and no retrieval is running. The album itself is
+        /// passed as the worker argument, and the worker's result must be a SearchResultsTrack array.
         /// </summary>
         public void RetrieveTracks(DoWorkEventHandler doWork, RunWorkerCompletedEventHandler runWorkerCompleted)
         {
-            if (tracks.Count == 0)
+            if (tracks.Count == 0 && (tracksRetriever == null || !tracksRetriever.IsBusy))
             {
                 tracksRetriever = new BackgroundWorker();
                 tracksRetriever.DoWork += doWork;
