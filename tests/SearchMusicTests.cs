@@ -162,6 +162,7 @@ namespace CytaRo.Tests
 
             // Exact words: every word of ExactText as a whole word, in any order.
             filter.ExactMatch = true;
+            Assert.True(filter.FilterItem(queen));
             Assert.True(filter.FilterItem(radio));
             filter.ExactText = "queen dancing";
             Assert.True(filter.FilterItem(radio));
