@@ -96,6 +96,14 @@ namespace CytaRo.Tests
         }
 
         [Fact]
+        public void EachTabLightsItsOwnLedButton()
+        {
+            Assert.Equal(ITormeraActions.eLedButtons.BeatsButton, Module1.TabTypeToLedButton(ITormeraTabComponent.ETabComponent.Beats));
+            Assert.Equal(ITormeraActions.eLedButtons.MediaOrganizerButton, Module1.TabTypeToLedButton(ITormeraTabComponent.ETabComponent.MediaOrganizer));
+            Assert.Equal(ITormeraActions.eLedButtons.LocalPlayerButton, Module1.TabTypeToLedButton(ITormeraTabComponent.ETabComponent.LocalPlayer));
+        }
+
+        [Fact]
         public void LicenceChangeReachesTheComponents()
         {
             ISearchMusicDataModel search = kernel.searchMusic;

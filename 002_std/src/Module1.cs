@@ -298,9 +298,8 @@ internal partial class Module1
 
     internal static ITormeraActions.eLedButtons TabTypeToLedButton(ITormeraTabComponent.ETabComponent tabType)
     {
-        // The value is compared after subtracting one, so each case label names the tab one below
-        // the tab it matches.
-        switch (tabType - 1)
+        // Each tab maps to the LED button of the same name.
+        switch (tabType)
         {
             case ITormeraTabComponent.ETabComponent.Beats:
                 return ITormeraActions.eLedButtons.BeatsButton;
