@@ -156,8 +156,8 @@ namespace SyvoNix {
 		{
 			// A warning is shown only if more than 1000 ms have passed since the last one shown,
 			// so a burst of low-disk events brings up a single box. The tick count wraps after
-			// about 49.7 days.
-			if (Module1.GetTickCount() > Module1.api + 1000U)
+			// about 49.7 days; the unsigned difference stays right across the wrap.
+			if (unchecked(Module1.GetTickCount() - Module1.api) > 1000U)
 			{
 				MessageBox.Show(messsage, this.diskSpaceNotificationCaption, MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.None);
 				Module1.api = Module1.GetTickCount();
