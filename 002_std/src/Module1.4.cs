@@ -159,7 +159,6 @@ internal partial class Module1
 
 	internal unsafe static string QueryWmiProperty(string wmiObject, string propertyName)
 	{
-		ManagementObjectSearcher managementObjectSearcher = null;
 		ManagementObjectCollection.ManagementObjectEnumerator enumerator = null;
 		ManagementObject value = null;
 		string text = null;
@@ -172,8 +171,9 @@ internal partial class Module1
 		}
 		try
 		{
-			managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM " + wmiObject);
-			enumerator = managementObjectSearcher.Get().GetEnumerator();
+			using ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM " + wmiObject);
+			using ManagementObjectCollection collection = managementObjectSearcher.Get();
+			enumerator = collection.GetEnumerator();
 			try
 			{
 				if (enumerator.MoveNext())
